@@ -1,0 +1,7 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+/// <summary>
+/// Carries the character transform to GameSpaSetupCommand.
+/// </summary>
+public class GameSpaSetupSignal : Signal<Transform> { }

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+/// <summary>
+/// Has no payload.
+/// </summary>
+public class SaveImageOverSignal : Signal
+{
+
+}
