@@ -1,4 +1,3 @@
-using Tabtale.TTPlugins;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TabTale;
-using TabTale.Plugins.Ga;
-using TabTale.Plugins.Ssm;
 
 /// <summary>
 /// Drives the venue design panel: shows it only on the DesignStage step, swaps in category item

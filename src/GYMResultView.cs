@@ -1,9 +1,6 @@
 using UnityEngine;
 using TabTale;
 using UnityEngine.UI;
-using strange.extensions.injector.api;
-using GameKitLib;
-using telronex;
 
 /// <summary>
 /// Result screen: its three labels show max combo, score and perfect count read from the shared

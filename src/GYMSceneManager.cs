@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using telronex;
-using GameKitLib;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;

@@ -1,4 +1,3 @@
-using telronex;
 using System.Collections;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TabTale;
-using Assets.Scripts.Super;
 using System;
 
 public class GameAnimtorController : GameView {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using TabTale;
-using strange.extensions.injector.api;
 using strange.extensions.mediation.impl;
 using LitJson;
 using System.Linq;

@@ -1,5 +1,4 @@
 using strange.extensions.command.impl;
-using strange.extensions.context.api;
 
 /// <summary>
 /// Runs with a cosmetic category and a pattern texture, and configures the makeup controller's

@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TabTale;
-using TabTale.Plugins.Ta;
-using Tallenor;
 using System;
-using Mentor;
-using TabTale.Plugins.PingLib;
 using System.IO;
 
 public class GameMapSceneManager : GameSceneManagerBase

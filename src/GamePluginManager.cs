@@ -4,19 +4,11 @@ using strange.extensions.context.impl;
 using UnityEngine;
 using strange.extensions.signal.impl;
 using strange.extensions.command.impl;
-using strange.extensions.injector.api;
 using strange.extensions.mediation.impl;
 using System.Collections.Generic;
-using strange.extensions.dispatcher.eventdispatcher.api;
-using strange.extensions.dispatcher.eventdispatcher.impl;
-using strange.extensions.implicitBind.api;
-using strange.extensions.reflector.api;
-using strange.extensions.reflector.impl;
 using strange.extensions.injector.impl;
-using TabTale.Analytics;
 using TabTale.Publishing;
 using TabTale;
-using TabTale.JsonSerializer;
 using System.IO;
 using UnityEngine.UI;
 
@@ -630,7 +622,7 @@ public class GamePluginManager : GameView
 		LogFlurry (pKey , pEventParameters);
 	}
 
-	public void SceneEntryRecord(string popName, bool pLock)
+	public void SceneEntryRecord(string popName, bool pLock = false)
 	{
 		
 		var pEventParameters = new Dictionary<string, object>();

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TabTale.Parsing;
 using TabTale;
 using strange;
 

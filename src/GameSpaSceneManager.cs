@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DigitalOpus.MB.Core;
-using P31RestKit;
 
 /// <summary>
 /// Scene mediator for the spa step: builds its own character, routes drag gestures to rotation or

@@ -1,9 +1,8 @@
 using System;
 
 /// <summary>
-/// Numbers are explicit, so reordering members keeps their values. Values 14, 18 and 19 have no
-/// member, and casting one of them gives an unnamed value. Spa, MakeUp and HairSalon sit apart at
-/// 100 and up.
+/// Numbers are explicit, so reordering members keeps their values. Value 19 has no member, and
+/// casting it gives an unnamed value. Spa, MakeUp and HairSalon sit apart at 100 and up.
 /// </summary>
 public enum GameSceneID
 {
@@ -26,10 +25,12 @@ public enum GameSceneID
 
 	PaintGame        = 12,
 	Show             = 13,
+	Wardrobe         = 14,
 
 	Restaurant       = 15,
     Clinic           = 16,
     Shaping          = 17,
+    Dance            = 18,
     Gym              = 20,
     CoverShoot       = 21, 
 
@@ -325,6 +326,7 @@ public enum EnteySceneClickType
     From_Done_Click,
     From_Phone_Click, 
 	From_Map_Click,
+	StartScene,
 }
 
 public enum ButtonType
@@ -843,6 +845,7 @@ public enum TallenorStoreType
 {
     Normal,
     Mini,
+    None,
 }
 
 public enum MoveType
@@ -1021,6 +1024,7 @@ public enum AssetCategoryType
     Photo_AlbumImage,
     
     // Spa
+    All                 = 400,
     Spa_Cleanser        = 410,
     Spa_Mask            = 411,
     Spa_Pimple          = 412,

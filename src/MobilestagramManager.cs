@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;
-using SmoothMoves;
-using AssetBundles;
 
 /// <summary>
 /// Popup listing posted photos. Only a few item objects exist at a time and they are recycled as

@@ -1,8 +1,6 @@
-using PlayerIOClient;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -211,7 +209,7 @@ public class RankItemView : GameView
             targetVideoData.isNew = false;
             // The flag change is written back as JSON into the stored list at the same index, so
             // the "new" marker stays cleared after this row is rebuilt.
-            recordStateModel.RankVideoList[targetVideoIndex] = LitJson.JsonMapper.ToJson(targetVideoData, false);
+            recordStateModel.RankVideoList[targetVideoIndex] = LitJson.JsonMapper.ToJson(targetVideoData);
             // Reassigning the list to itself goes through the property setter, which an in-place
             // element change alone does not reach.
             recordStateModel.RankVideoList = recordStateModel.RankVideoList;

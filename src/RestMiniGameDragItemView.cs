@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
+using TabTale;
 using UnityEngine.EventSystems;
 
 /// <summary>

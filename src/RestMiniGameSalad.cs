@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using FullInspector;
-using FullSerializer;
 using TabTale;
 
 public  class RestMiniGameSalad:GameView{

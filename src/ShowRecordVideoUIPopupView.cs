@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;
-using TabTale.Parsing;
 
 public class RecordEffectData{
 	public int timeIndex;

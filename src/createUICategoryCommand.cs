@@ -1,4 +1,3 @@
-using ZenmeNia;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using ZenmeNia;
 using UnityEngine;
 using UnityEngine.UI;
 using TabTale;

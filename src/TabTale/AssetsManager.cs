@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using strange.extensions.context.impl;
-using strange.extensions.injector;
-using strange.extensions.context.api;
 
 #region Signal
 namespace TabTale

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

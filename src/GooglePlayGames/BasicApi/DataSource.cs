@@ -1,7 +1,5 @@
 namespace GooglePlayGames.BasicApi
 {
-    using GooglePlayGames.BasicApi.SavedGame;
-    using UnityEngine.SocialPlatforms;
 
     /// <summary>
     /// Represents the possible sources from which the saved game can be read.

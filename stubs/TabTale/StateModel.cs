@@ -1,0 +1,79 @@
+// Stand-in for the maker's state persistence (TabTale.IStateData, StateModel, InventoryStateModel): JSON files in the data folder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using LitJson;
+using UnityEngine;
+
+namespace TabTale
+{
+    public interface IStateData
+    {
+        string GetStateName();
+        string ToLogString();
+        IStateData Clone();
+    }
+
+    // Loads {persistentDataPath}/{GetStateName()}.json at construction (a new T when missing or unreadable); Save() writes it back.
+    public abstract class StateModel<T> where T : class, IStateData, new()
+    {
+        protected T _data;
+
+        protected StateModel() { Load(); }
+
+        public T Data { get { return _data; } }
+
+        public string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, (_data ?? new T()).GetStateName() + ".json"); }
+        }
+
+        public void Load()
+        {
+            _data = null;
+            string path = FilePath;
+            try
+            {
+                if (File.Exists(path)) _data = JsonMapper.ToObject<T>(File.ReadAllText(path));
+            }
+            catch (Exception e)
+            {
+                Debug.LogWarning("State " + path + " unreadable, starting fresh: " + e.Message);
+            }
+            if (_data == null) _data = new T();
+        }
+
+        public virtual void Save()
+        {
+            string path = FilePath;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, JsonMapper.ToJson(_data));
+        }
+    }
+
+    public class InventoryData : IStateData
+    {
+        public Dictionary<string, int> items = new Dictionary<string, int>();
+
+        public string GetStateName() { return "InventoryState"; }
+        public string ToLogString() { return "InventoryState: " + items.Count + " items"; }
+        public IStateData Clone() { return new InventoryData { items = new Dictionary<string, int>(items) }; }
+    }
+
+    public class InventoryStateModel : StateModel<InventoryData>
+    {
+        public bool HasItem(string itemId) { return GetQuantity(itemId) > 0; }
+
+        public int GetQuantity(string itemId)
+        {
+            int q;
+            return itemId != null && _data.items.TryGetValue(itemId, out q) ? q : 0;
+        }
+
+        public void SetQuantity(string itemId, int quantity)
+        {
+            _data.items[itemId] = quantity;
+            Save();
+        }
+    }
+}
