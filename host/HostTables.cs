@@ -6,19 +6,46 @@ using TabTale;
 /// The scene table and the prefab table: what the missing scenes and prefabs held of src/'s
 /// code. Every other object, field and asset is a blank placeholder (engine stand-in).
 /// </summary>
-public static class HostTables
+public static partial class HostTables
 {
     public static void Register()
     {
         SceneLoader.Scenes["Boot"] = Boot;
-        SceneLoader.Scenes["Map"] = () => Scene("Map", typeof(GameMapSceneManager));
+        RegisterGlobal();
+        RegisterRewards();
+        RegisterMap();
+        RegisterDressup();
+        RegisterShaping();
+        RegisterMakeUp();
+        RegisterSpa();
+        RegisterHairSalon();
+        RegisterClinic();
+        RegisterRestaurant();
+        RegisterGym();
+        RegisterCoverShoot();
+        RegisterShow();
     }
 
+    /// <summary>A scene's row: its root object with the scene's manager and views.</summary>
     static GameObject Scene(string name, params Type[] views)
     {
         var root = new GameObject(name);
         foreach (Type view in views) root.AddComponent(view);
         return root;
+    }
+
+    /// <summary>A child object of a row, holding the views the scene held there.</summary>
+    static GameObject Child(GameObject parent, string name, params Type[] views)
+    {
+        GameObject go = Scene(name, views);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    /// <summary>A prefab's row: the root template gets the views the code expects on it.</summary>
+    static void Prefab(string path, params Type[] views)
+    {
+        Resources.Prefabs[path] = root => { foreach (Type view in views) root.AddComponent(view); };
     }
 
     static void Boot()

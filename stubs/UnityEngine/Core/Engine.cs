@@ -325,11 +325,14 @@ namespace UnityEngine
             if (ft.IsArray) return IsSerializableElement(ft.GetElementType()) ? Array.CreateInstance(ft.GetElementType(), 0) : null;
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 return IsSerializableElement(ft.GetGenericArguments()[0]) ? Activator.CreateInstance(ft) : null;
+            // Serializable plain classes (UnityEvent, the game's data classes) are always created.
+            if (IsUserSerializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(ft);
             if (!typeof(Object).IsAssignableFrom(ft) || !IsEngineType(ft)) return null;
             if (ft == typeof(GameObject)) return BlankChild(owner, name);
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                if (ft.IsAbstract) return null;
+                if (ft.IsAbstract) ft = ft.Assembly.GetTypes().FirstOrDefault(s => !s.IsAbstract && ft.IsAssignableFrom(s));
+                if (ft == null) return null;
                 var child = BlankChild(owner, name);
                 return ft == typeof(Transform) ? child.transform : child.GetComponent(ft);
             }

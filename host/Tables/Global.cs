@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static partial class HostTables
+{
+    static void RegisterGlobal()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static partial class HostTables
+{
+    static void RegisterMakeUp()
+    {
+        SceneLoader.Scenes["MakeUp"] = () => Scene("MakeUp", typeof(TabTale.GameMakeupSceneManager));
+    }
+}
