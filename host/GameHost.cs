@@ -152,6 +152,8 @@ public static class GameHost
         var views = t.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name);
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         if (views.Any()) sb.Append(" [").Append(string.Join(", ", views)).Append(']');
+        Text text = t.GetComponents<Text>().FirstOrDefault();
+        if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text).Append('"');
         sb.Append('\n');
         for (int i = 0; i < t.childCount; i++) Describe(t.GetChild(i), depth + 1, sb);
     }

@@ -54,8 +54,8 @@ public static class CCLoad
 
 public static class CCTool
 {
-    /// <summary>The current time for file names, e.g. "20240131_154502".</summary>
-    public static string GetTime() { return DateTime.Now.ToString("yyyyMMdd_HHmmss"); }
+    /// <summary>The current time for file names, e.g. "20240131_154502123" (to the millisecond, one file per shot).</summary>
+    public static string GetTime() { return DateTime.Now.ToString("yyyyMMdd_HHmmssfff"); }
 
     public static Sprite TextureToSprite(Texture2D tex)
     {

@@ -320,9 +320,9 @@ public class ClinicSceneManager:GameSceneManagerBase{
 		// One tool at a time. PlayAniFinish clears isPlaying and re-enables dragging.
 		if (isPlaying)
 						return;
-		// Counted before the animation runs, so the win check below sees this tool already
-		// included.
-		itemCompleteCount++;
+		// Each tool counts once, before the animation runs, so the win check below sees this tool
+		// already included.
+		if (!ItemCompleteState [itemid]) itemCompleteCount++;
 		isPlaying = true;
 		TallenorSignals.IsClinicCanDragSignal.Dispatch (false);
 		StopCoroutine ("PlayCharaterAni");
@@ -438,6 +438,7 @@ public class ClinicSceneManager:GameSceneManagerBase{
 	}
 
 	void PlayAniFinish(GameClinicItemId itemid){
+		bool firstUse = !ItemCompleteState [itemid];
 		ItemCompleteState [itemid] = true;
 
 		// Each check fires when one group of four tools is complete but not all eight, switching
@@ -451,8 +452,8 @@ public class ClinicSceneManager:GameSceneManagerBase{
 
 		isPlaying = false;
 		TallenorSignals.IsClinicCanDragSignal.Dispatch (true);
-		// Every tool yields 5 stars worth 13 each, as set in InitData.
-		TallenorSignals.GenerateStarSingal.Dispatch (GameGenerateItemCount [itemid], GameGenerateItemValue [itemid]);
+		// Each tool yields its 5 stars worth 13 once, on its first use, as set in InitData.
+		if (firstUse) TallenorSignals.GenerateStarSingal.Dispatch (GameGenerateItemCount [itemid], GameGenerateItemValue [itemid]);
 		// The face redness fades only after the injector finishes. The head fades during the ice
 		// bag.
 		if (itemid == GameClinicItemId.Injector) {

@@ -53,8 +53,9 @@ public class DanceSceneButton : MonoBehaviour, IPointerDownHandler
     {
         TallenorSignals.GymClickButtonSignal.Dispatch(perfect ? PerfectScore : Score, pos);
         if (perfect) TallenorSignals.GymClickPerfectSignal.Dispatch();
-        // The button flies to the score and goes.
-        LeanTween.move(go, scoreIconPos, 0.3f).setDestroyOnComplete(true);
+        // The button flies to the score and goes; then the score label counts up.
+        LeanTween.move(go, scoreIconPos, 0.3f).setDestroyOnComplete(true)
+            .setOnComplete(() => TallenorSignals.GymShowSendScoreSignal.Dispatch(perfect ? PerfectScore : Score));
     }
 }
 

@@ -300,6 +300,9 @@ public class GYMSceneManager : GameSceneManagerBase
         Destroy(weightGame);
 
         mainController.SetGymAchievements(1);
+        // The workout's result (max combo, score, perfect count), once the reward popups have closed.
+        while (modalityManager.IsModalPresent) yield return null;
+        modalityManager.Add(new AppModalHandle("UIPrefabs/GYMResultPanel", IModalMaskType.Masked), false, false);
     }
     #endregion
     #region button
@@ -527,6 +530,7 @@ void OnClickPerfect()
     {
         if (btnName.Equals("GymDescCloseButton") && isGameOver)
         {
+            modalityManager.CloseAllModals();
             isGameOver = false;
             crt_type = GYMType.Rope;
             ropeGame.LaunchGame();

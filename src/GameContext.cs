@@ -54,6 +54,7 @@ public class GameContext : MVCSContext
         commandBinder.Bind<SpaCleanMainPaintSignal>().To<SpaCleanMainPaintCommand>();
         commandBinder.Bind<RequestPickImageByAlbumSignal>().To<RequestPickImageByAlbumCommand>();
         commandBinder.Bind<GameShowRateUsSignal>().To<GameShowRateUsCommand>();
+        commandBinder.Bind<SaveImageSignal>().To<SaveImageCommand>();
 
         GameObject root = contextView.gameObject;
         injectionBinder.Bind<GameMainController>().ToValue(root.GetComponent<GameMainController>());

@@ -239,6 +239,7 @@ public class GameCoverShootSceneManager : GameSceneManagerBase
 		}
 		// Camera position 0 is the starting view for a new round.
 		m_CameraControl.MoveIn(0);
+		m_ShotButton.SetActive(true);
 
 		mainController.ShowPopup("cover_start", TabTale.IModalMaskType.Masked); 
 

@@ -356,9 +356,9 @@ public class GameGiftView : GameView,IPointerClickHandler,IBackButtonListener
 
 					return;
 				}
-				else if(recordStateModel.fansValue > 49350)
+				else if(recordStateModel.fansValue >= 48350)
 				{	
-					// Fans above 49350 exceed every list entry, so the level caps at 16.
+					// From 48350 fans no list entry is above the count, so the level caps at 16.
 					if(recordStateModel.levelValue == 16)
 						return;
 

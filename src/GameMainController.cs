@@ -54,6 +54,8 @@ public class GameMainController : GameView {
 	public BillerInitDoneSignal billerInitDoneSignal { set; get; }
 	[Inject]
 	public PsdkSessionStartSignal sessionStartSignal { set; get; }
+	[Inject]
+	public GameShowMiniStoreSignal showMiniStoreSignal { set; get; }
 	#endregion
 
 	#region AppActivityIndicator
@@ -87,6 +89,7 @@ public class GameMainController : GameView {
 
         instance = this;
         TallenorSignals.sceneLockMaskSignal.AddListener(onShowLockMaskEvent);
+        TallenorSignals.sceneLockAutoToMiniStore.AddListener(onAutoToMiniStore);
 
 		gameData.AppIsNewInstalled = gameRecord.AppIsNewInstalled;
         // A negative saved index means no character was recorded yet, so the current default is
@@ -136,6 +139,7 @@ public class GameMainController : GameView {
 
 	protected override void OnUnRegister() {
         TallenorSignals.sceneLockMaskSignal.RemoveListener(onShowLockMaskEvent);
+        TallenorSignals.sceneLockAutoToMiniStore.RemoveListener(onAutoToMiniStore);
         base.OnUnRegister();
 	}
 
@@ -290,6 +294,11 @@ public class GameMainController : GameView {
         // open one mask.
         yield return new WaitForEndOfFrame();
         openMiniStore = false;
+    }
+
+    // The lock mask of a locked scene leads on to its mini store.
+    void onAutoToMiniStore(int pStore) {
+        showMiniStoreSignal.Dispatch(true);
     }
 
     public void ShowPopup(string name, IModalMaskType type = IModalMaskType.Masked) {

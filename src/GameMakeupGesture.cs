@@ -51,6 +51,7 @@ public class GameMakeupGesture : MonoBehaviour
                 yield return new WaitForSeconds(1.0f);
             }
             transform.position = startPos;
+            i++;
         }
 		}
 }

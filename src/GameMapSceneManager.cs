@@ -35,6 +35,10 @@ public class GameMapSceneManager : GameSceneManagerBase
 
     bool recordTouch;
     bool isRateusShowing;
+    [Inject]
+    public GameShowRateUsSignal showRateUsSignal { get; set; }
+    [Inject]
+    public RateUsCloseSignal rateUsCloseSignal { get; set; }
     private bool buttonState = true;
     private float idleTime = 0f;
     private float animDuration = 0.0f;
@@ -254,6 +258,16 @@ public class GameMapSceneManager : GameSceneManagerBase
         playStatus = PlayStatus.Play;
         isCanDrag = true;
         ProcessCheckStory();
+        // The first return from a scene once the guide is over (the main flow's end) asks for a
+        // rating, once per install; the command decides whether the popup shows.
+        if (!hasDialog && mainController.isGuideOver && gameData.lastSceneId != GameSceneID.CoverPage
+            && !recordStateModel.firstMainEndRateUsUsed)
+        {
+            recordStateModel.firstMainEndRateUsUsed = true;
+            isRateusShowing = true;
+            rateUsCloseSignal.AddOnce(() => isRateusShowing = false);
+            showRateUsSignal.Dispatch();
+        }
     }
 
     /// <summary>
@@ -754,6 +768,9 @@ public class GameMapSceneManager : GameSceneManagerBase
             }
         }
         else {
+            // The first completed show ends guide step 1.
+            if (recordStateModel.curGuideIndex == 1 && recordStateModel.ShowCompleteTimes > 0)
+                recordStateModel.curGuideIndex = 2;
             switch (recordStateModel.curGuideIndex)
             {
                 case 0:
@@ -1131,7 +1148,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         CameraClearFlags pRecordFlags = pCamera.clearFlags;
         pCamera.clearFlags = CameraClearFlags.SolidColor;
 
-        Texture2D pNewTexture = new Texture2D((int)pRect.width, (int)pRect.height, TextureFormat.RGB24, false);
+        Texture2D pNewTexture = new Texture2D((int)pRect.width, (int)pRect.height, TextureFormat.ARGB32, false);
 
         RenderTexture pRenderTexture = new RenderTexture((int)pRect.width, (int)pRect.height, 24);
         pRenderTexture.antiAliasing = 4;

@@ -273,6 +273,7 @@ public class GamePlayerDressController : GameView
     static void BuildSkeleton(Transform body)
     {
         Transform hips = Node(body, "Bip001", new Vector3(0f, 0.9f, 0f));
+        Node(hips, "Bip001 RThighTwist", new Vector3(-0.1f, -0.2f, 0f)); // the cover-shoot camera's full-body target
         Transform neck = Node(Node(hips, "Bip001 Spine2", new Vector3(0f, 0.35f, 0f)), "Bip001 Neck", new Vector3(0f, 0.15f, 0f));
         Transform head = Node(neck, "Bip001 Head", new Vector3(0f, 0.1f, 0f));
         Node(head, "Bone_tooth01", new Vector3(0f, -0.05f, -0.08f));

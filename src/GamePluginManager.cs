@@ -879,6 +879,8 @@ public class GamePluginManager : GameView
 		while (processing) {
 			yield return null;
 		}
+		// Either button ends the alert.
+		handle.Parent.GetComponent<AppModalView> ().Close ();
 		TallenorSignals.tallenorUIButtonNameSignal.RemoveListener (clickEvent);
 		if (pEndAction != null)
         {

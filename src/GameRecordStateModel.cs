@@ -45,6 +45,8 @@ public class GameRecordStateModel : StateModel<GameRecordData>
     public int EnterSceneCountWithRankPopClose { get { return _data.EnterSceneCountWithRankPopClose; } set { Set(ref _data.EnterSceneCountWithRankPopClose, value); } }
     public int dressSceneTimes { get { return _data.dressSceneTimes; } set { Set(ref _data.dressSceneTimes, value); } }
     public int makeupSceneTimes { get { return _data.makeupSceneTimes; } set { Set(ref _data.makeupSceneTimes, value); } }
+    public DateTime dailyTime { get { return _data.dailyTime; } set { Set(ref _data.dailyTime, value); } }
+    public bool dailyInvitationShoed { get { return _data.dailyInvitationShoed; } set { Set(ref _data.dailyInvitationShoed, value); } }
 
     public List<string> RankVideoList { get { return _data.rankVideoList; } set { Set(ref _data.rankVideoList, value); } }
     public List<string> ShowRecordList { get { return _data.showRecordList; } set { Set(ref _data.showRecordList, value); } }
@@ -61,6 +63,7 @@ public class GameRecordStateModel : StateModel<GameRecordData>
     public List<int> danceMovesAchievementsList { get { return _data.danceMovesAchievementsList; } set { Set(ref _data.danceMovesAchievementsList, value); } }
 
     public bool getCanRateus() { return _data.canRateUs; }
+    public bool firstMainEndRateUsUsed { get { return _data.firstMainEndRateUsUsed; } set { Set(ref _data.firstMainEndRateUsUsed, value); } }
 
     // Scenes entered at least once, kept as "Restaurant,Shaping,...".
     public bool firstEnterScene(GameSceneID id)

@@ -49,6 +49,8 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
     public GameSceneID nextSceneId = GameSceneID.Map;
     public GameSceneID bubbleSceneId = GameSceneID.Map;
 
+    private int starScore;
+
     //==================================================
     protected override void OnRegister()
     {
@@ -66,6 +68,8 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
 
         TallenorSignals.tallenorUIButtonNameSignal.AddListener(OnButtonClickByName);
         TallenorSignals.tallenorUIButtonIdSignal.AddListener(OnButtonClickById);
+        TallenorSignals.GenerateStarSingal.AddListener(GenerateStar);
+        TallenorSignals.GymGenerateStarSignal.AddListener(GymGenerateStar);
 
         SubscribeToBackButtonEvent();
     }
@@ -77,6 +81,8 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
 
         TallenorSignals.tallenorUIButtonNameSignal.RemoveListener(OnButtonClickByName);
         TallenorSignals.tallenorUIButtonIdSignal.RemoveListener(OnButtonClickById);
+        TallenorSignals.GenerateStarSingal.RemoveListener(GenerateStar);
+        TallenorSignals.GymGenerateStarSignal.RemoveListener(GymGenerateStar);
 
         base.OnUnRegister();
     }
@@ -223,6 +229,31 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
             yield return new WaitForEndOfFrame();
         }
         pluginManager.ChangeCurSceneDurationFlurry();
+    }
+
+    void GymGenerateStar(int value, Vector3 pos)
+    {
+        GenerateStar(1, value);
+    }
+
+    /// <summary>
+    /// The scene's star values add up; at 100 the scene is done and its gift is generated
+    /// (GameGenerGiftSignal shows the next button). The phone posts the scene's photo and the stars
+    /// bring fans, then the gift popup opens; its close (mPopupClosedSingnal) shows the bubble.
+    /// </summary>
+    void GenerateStar(int count, int value)
+    {
+        starScore += value;
+        if (starScore < 100 || starScore - value >= 100)
+            return;
+        TallenorSignals.GameGenerGiftSignal.Dispatch();
+        gameData.GiftShowTexture = CommonKit.GetScreenShot(4f / 3f, Camera.main);
+        gameData.ShowGetStarMobile = true;
+        AppModalHandle gift = new AppModalHandle("Gift");
+        gift.CloseCompleteEvent += h => gameData.mPopupClosedSingnal.Dispatch("Gift");
+        AppModalHandle phone = new AppModalHandle("Panel_mobile", IModalMaskType.NonMasked);
+        phone.CloseCompleteEvent += h => modalityManager.Add(gift);
+        modalityManager.Add(phone);
     }
 
     protected virtual void OnButtonClickByName(string pName)

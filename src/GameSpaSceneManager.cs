@@ -60,6 +60,9 @@ public class GameSpaSceneManager : GameSceneManagerBase
 	[Inject]
 	public GameSpaSetupSignal spaSetupSignal { get; set; }
 
+	[Inject]
+	public SpaCleanMainPaintSignal spaCleanMainPaintSignal { get; set; }
+
 	private GameCharacterController characterController { get; set; }
 
 	/// <summary>
@@ -242,6 +245,8 @@ public class GameSpaSceneManager : GameSceneManagerBase
 		// Entries can repeat if a category finishes more than once; listSpaOverCategory is a List
 		// with no duplicate check.
 		gameData.listSpaOverCategory.Add(pTargetCategoryType);
+		// The finished treatment takes its layer off the client's face.
+		spaCleanMainPaintSignal.Dispatch(pTargetCategoryType, true);
 	}
 
 	private void GetCurrentCategory(TallenorUICategoryData getCategory)

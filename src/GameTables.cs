@@ -10,7 +10,8 @@ public static class GameTables
     public static List<TallenorUICategoryData> CreateCategories()
     {
         var list = new List<TallenorUICategoryData>();
-        Vector3 upper = new Vector3(0f, 1.3f, -1.8f), lower = new Vector3(0f, 0.5f, -1.8f), full = new Vector3(0f, 0.9f, -3f);
+        // Dress-up poses are in that scene's frame (character at scale 10): its zoom pose and one lower down.
+        Vector3 upper = new Vector3(0.96f, 11.65f, 13.65f), lower = new Vector3(0.96f, 6.5f, 15.5f), full = new Vector3(0f, 0.9f, -3f);
         list.Add(Cat(GameSceneID.Dress, "Dressup", upper, AssetCategoryType.Dressup_Leotards));
         list.Add(Cat(GameSceneID.Dress, "Dressup", upper, AssetCategoryType.Dressup_Top));
         list.Add(Cat(GameSceneID.Dress, "Dressup", lower, AssetCategoryType.Dressup_Bottom));
@@ -21,6 +22,7 @@ public static class GameTables
             AssetCategoryType.Makeup_Lipstick, AssetCategoryType.Makeup_Cheek, AssetCategoryType.Makeup_Painting })
             list.Add(Cat(GameSceneID.MakeUp, "Makeup", full, t, "UIPrefabs/Makeup_Painting_Item"));
         list.Add(Cat(GameSceneID.MakeUp, "Makeup", full, AssetCategoryType.Makeup_Eyebrow, "UIPrefabs/Makeup_Click_Item"));
+        list.Add(Cat(GameSceneID.MakeUp, "Makeup", full, AssetCategoryType.Makeup_Eyecolor, "UIPrefabs/Makeup_Click_Item"));
         // Spa steps in treatment order; their tools sit on the scene's plate, so no item prefab.
         list.Add(Cat(GameSceneID.Spa, "Spa", full, AssetCategoryType.Spa_Cleanser, ""));
         list.Add(Cat(GameSceneID.Spa, "Spa", full, AssetCategoryType.Spa_Mask, ""));
@@ -58,7 +60,7 @@ public static class GameTables
         Add(list, AssetCategoryType.Basic_Head, "", "head_001");
         Add(list, AssetCategoryType.Basic_Body, "", "body_001");
         Add(list, AssetCategoryType.Spa_Towel, "", "towel_001_1");
-        Add(list, AssetCategoryType.Dressup_Leotards, "Dress", Ids("leotards", 5));
+        Add(list, AssetCategoryType.Dressup_Leotards, "Dress", Ids("leotards", 7));
         Add(list, AssetCategoryType.Dressup_Top, "Dress", Ids("top", 4));
         Add(list, AssetCategoryType.Dressup_Bottom, "Dress", Ids("bottom", 4));
         Add(list, AssetCategoryType.Dressup_Shoes, "Dress", Ids("shoes", 4));

@@ -89,6 +89,7 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		TallenorSignals.SalonChangeHairActiveSignal.AddListener(changeHairActiveHandler);
 		TallenorSignals.SalonSelectItemSignal.AddListener(SelectChangeHandler);
 		TallenorSignals.SalonChangeMaterialColorSignal.AddListener (ChangeHairColorInPanel);
+		TallenorSignals.SalonNextPrevChangeSignal.AddListener(nextPrevHandler);
 		TallenorSignals.GameGenerGiftSignal.AddListener(NextButton);
         gameData.mPopupClosedSingnal.AddListener(changeNextButton);
         nextButton.transform.localScale = Vector3.zero;
@@ -105,6 +106,7 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		TallenorSignals.SalonChangeHairActiveSignal.RemoveListener(changeHairActiveHandler);
 		TallenorSignals.GameGenerGiftSignal.RemoveListener(NextButton);
 		TallenorSignals.SalonChangeMaterialColorSignal.RemoveListener (ChangeHairColorInPanel);
+		TallenorSignals.SalonNextPrevChangeSignal.RemoveListener(nextPrevHandler);
         gameData.mPopupClosedSingnal.RemoveListener(changeNextButton);
 
     }
@@ -127,11 +129,11 @@ public class HairSalonSceneManager : GameSceneManagerBase
         // kept with the chosen colour, e.g. "hair_003_8" with colour 2 becomes "hair_003_2"; at
         // 100 or more the salon result stays.
         if (isChangeColor) {
-			// Relies on a colour being selected, since the dye step is only scored after a colour
-			// choice.
+			// The dye step may also be scored by a style choice; without a chosen colour the
+			// original colour stays.
 			if (crt_score < 100) {
 				string[] tmpHairIds = originalHairId.Split('_');
-				tmpHairIds [tmpHairIds.Length - 1] = string.Empty + gameData.mCurColorSelectData.colorIndex;
+				tmpHairIds [tmpHairIds.Length - 1] = string.Empty + (gameData.mCurColorSelectData != null ? gameData.mCurColorSelectData.colorIndex : defaultColorIndex);
 				string idx = string.Join ("_", tmpHairIds);
 				characterController.RequestNewClothByDesign (idx, false);
 			}
@@ -242,6 +244,8 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		StartCoroutine ("PlayIdleAnima");
 		isPlayingIdle = true;
 		initHairitem ();
+		// The panel items take the colour of the character's hair.
+		TallenorSignals.SalonChangeMaterialColorSignal.Dispatch ();
 	}
 
 	private void initHairitem()
@@ -517,6 +521,14 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		}
 	}
 
+
+	// The drier and bacteria steps have no tool: the next button of their bar completes them.
+	private void nextPrevHandler(bool isNext)
+	{
+		if (isNext && (currStepIndex == (int)GameSalonItemId.Drier || currStepIndex == (int)GameSalonItemId.Bacteria)) {
+			ChangeChangeNextItem (true);
+		}
+	}
 
 	private void changeHairActiveHandler(bool value)
 	{

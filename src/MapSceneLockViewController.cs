@@ -3,8 +3,7 @@ using TabTale.Zenmenia;
 using UnityEngine.UI;
 
 /// <summary>
-/// Tints all child images of a map scene; the lock colour is set up but every image is given the
-/// normal colour.
+/// Tints all child images of a map scene: grey while the scene is locked, else the normal colour.
 /// </summary>
 public class MapSceneLockViewController : TabTale.GameView{
 	public GameSceneID mSceneId;
@@ -31,7 +30,7 @@ public class MapSceneLockViewController : TabTale.GameView{
 
 	void setSceneLocked()
 	{
-        Color tarColor = normalColor;
+        Color tarColor = mainController.GetSceneIsLocked(mSceneId) ? lockColor : normalColor;
         for (var i = 0; i < mImages.Length; i++)
         {
             mImages[i].color = tarColor;

@@ -145,6 +145,9 @@ public class MobileGiftPanelManager : GameView,IBackButtonListener
         if (!gameData.GetStarSceneIDs.Contains(gameData.CurSceneID))
         {
             gameData.GetStarSceneIDs.Add(gameData.CurSceneID);
+            // The scene's star counts toward the Map's bar, up to its maximum.
+            if (recordStateModel.currentStar < recordStateModel.maxStar)
+                recordStateModel.currentStar++;
         }
 
         // The mentor dialog appears only at guide step 1 and only in the Dress scene.
@@ -259,9 +262,9 @@ public class MobileGiftPanelManager : GameView,IBackButtonListener
                     isLevelUp = true;
                     return;
                 }
-                // Above 49350 fans the level is pinned to 16 with goal 49350. The level-16 check
-                // keeps this from being applied again.
-                if(recordStateModel.fansValue > 49350)
+                // From 48350 fans (past the last threshold) the level is pinned to 16 with goal
+                // 49350. The level-16 check keeps this from being applied again.
+                if(recordStateModel.fansValue >= 48350)
                 {
                     if(recordStateModel.levelValue == 16)
                     {

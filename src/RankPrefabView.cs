@@ -362,7 +362,7 @@ public class RankPrefabView : GameView,IBackButtonListener
 		this.rankList = this.rankList.OrderByDescending<RankList, int> (item => item.playerFans).ToList<RankList>();
 		// The player's new rank is the first entry with fans at or below the player's own, so ties
 		// place the player above. If none qualifies, pNewPosIndex keeps the old rank and
-		// myRankLevel keeps its initial 100.
+		// myRankLevel keeps its initial 100; the player's row then goes last.
 		for (int j = 0; j < this.rankList.Count; j++) {
 			if (this.rankList[j].playerFans <= this.recordStateModel.fansValue) {
 				pNewPosIndex = j;
@@ -385,7 +385,7 @@ public class RankPrefabView : GameView,IBackButtonListener
 		if(!this.rankUp)
 		{
 			this.rankList.RemoveAt(this.recordRankValue);
-			this.rankList.Insert(this.myRankLevel, new RankList("Tallenor", this.recordStateModel.ShowVideoTotalNum, this.recordStateModel.fansValue, true, 0));
+			this.rankList.Insert(Mathf.Min(this.myRankLevel, this.rankList.Count), new RankList("Tallenor", this.recordStateModel.ShowVideoTotalNum, this.recordStateModel.fansValue, true, 0));
 		}
 		TallenorSignals.refreshRankStatusSignal.Dispatch ();
     }

@@ -339,7 +339,8 @@ public  class RestMiniGameSalad:GameView{
 		if (btnName.Equals ("RestaurantMiniGameClose")) {
 			TallenorSignals.RestaurantFinishGameSignal.Dispatch (GameRestaurantItemId.Salad);
 		} else if (btnName.Equals ("RestaurantGameButtonClick")) {
-
+			// OK (shown once a topping is on): the salad is done.
+			TallenorSignals.RestaurantFinishGameSignal.Dispatch (GameRestaurantItemId.Salad);
 		}
 	}
 

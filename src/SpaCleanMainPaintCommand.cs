@@ -68,6 +68,9 @@ public class SpaCleanMainPaintCommand : strange.extensions.command.impl.Command
 			makeupPaintKit.SetCurrentCanvasLayer(6);
 			lMask = Resources.Load("brush/concealer", typeof(Texture)) as Texture2D;
 			break;
+		default: // No treatment layer (perfume, pimples): nothing to paint or erase.
+			Release();
+			return;
 		}
 
 		// With isErase true the full-canvas stroke removes this layer; false paints it back.

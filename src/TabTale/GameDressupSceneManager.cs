@@ -299,7 +299,7 @@ namespace TabTale
 				nextSceneId = GameSceneID.Map;
 				bubbleSceneId = GameSceneID.Map;
 			}
-			
+			haveFinishScene = true;
 		}
 		
 		private void OnDressupItemsCreateEvent (TallenorUICategoryData pTargetData)
@@ -550,7 +550,7 @@ namespace TabTale
 		}
 		
 		/// <summary>
-		/// Runs only after ResetCameraPos has run once. While zoomed in the bubble stays hidden,
+		/// Runs once the scene is set up. While zoomed in the bubble stays hidden,
 		/// and after showInterval seconds with no tap the camera returns to the far position.
 		/// </summary>
 		void LateUpdate(){
@@ -573,8 +573,7 @@ namespace TabTale
 					}
 				}else{
 					curshowTime = showInterval;
-					// havetapSomething is never set to true in this file, so the branch depends on
-					// code elsewhere.
+					// Set by the drag and pinch gestures.
 					havetapSomething = false;
 				}
 
@@ -592,6 +591,7 @@ namespace TabTale
 		private bool isFull;
 		private void ProcessDragGesture (DragGesture pDragGesture)
 		{  
+			havetapSomething = true;
 			switch (pDragGesture.Phase)
 			{
 			case ContinuousGesturePhase.Started:
@@ -667,7 +667,7 @@ namespace TabTale
 		}
 		
 		private void ProcessPinchGesture (PinchGesture pPinchGesture) {
-			
+			havetapSomething = true;
 			switch (pPinchGesture.Phase)
 			{
 			case ContinuousGesturePhase.Started:

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using TabTale;
+using strange.extensions.context.impl;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +10,8 @@ using Xunit;
 /// <summary>Boots the game the way the host does, on a data folder of the test's own.</summary>
 public static class GameRun
 {
+    public static GameRecordStateModel Record { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameRecordStateModel>(); } }
+
     public static string NewDataDir()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

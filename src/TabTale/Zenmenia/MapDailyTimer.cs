@@ -9,8 +9,8 @@ using UnityEngine.UI;
 namespace TabTale.Zenmenia
 {
     /// <summary>
-    /// Runs a remaining-time label for the map; the coroutine ends at once, so the fields are not
-    /// yet read.
+    /// Runs a remaining-time label for the map: after a visit to checkSceneID the next daily
+    /// invitation waits giftTime hours; hideTrans show only once it is up.
     /// </summary>
     public class MapDailyTimer : GameView
     {
@@ -37,7 +37,23 @@ namespace TabTale.Zenmenia
 
         IEnumerator UpdateRemainingTimeLabel()
         {
-            yield break;
+            if (recordStateModel.dailyInvitationShoed && mainController.gameData.lastSceneId == checkSceneID)
+            {
+                recordStateModel.dailyTime = DateTime.Now;
+                recordStateModel.dailyInvitationShoed = false;
+            }
+            // Runs until the map's label goes away with the scene.
+            while (timeUIText != null)
+            {
+                TimeSpan left = recordStateModel.dailyTime.AddHours(new GameData().giftTime) - DateTime.Now;
+                if (!recordStateModel.dailyInvitationShoed && left.Ticks <= 0)
+                    recordStateModel.dailyInvitationShoed = true;
+                bool waiting = !recordStateModel.dailyInvitationShoed;
+                timeUIText.text = waiting ? string.Format("{0:00}:{1:00}:{2:00}", (int)left.TotalHours, left.Minutes, left.Seconds) : string.Empty;
+                foreach (Transform t in hideTrans)
+                    t.gameObject.SetActive(!waiting);
+                yield return new WaitForSeconds(1f);
+            }
         }
     }
 }

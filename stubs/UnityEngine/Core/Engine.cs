@@ -184,7 +184,8 @@ namespace UnityEngine
                 object y = top.Current;
                 co.waitEof = false; co.waitFor = null; co.waitTime = -1; co.waitFrame = Time.frameCount + 1;
                 if (y is WaitForSeconds w) co.waitTime = Time.now + w.seconds;
-                else if (y is WaitForEndOfFrame) { co.waitEof = true; co.eofFrame = phase == 1 ? Time.frameCount : Time.frameCount + 1; }
+                // End-of-frame waits resume in the order they were yielded, as in the engine.
+                else if (y is WaitForEndOfFrame) { co.waitEof = true; co.eofFrame = phase == 1 ? Time.frameCount : Time.frameCount + 1; coroutines.Remove(co); coroutines.Add(co); }
                 else if (y is Coroutine other) { if (!other.done) co.waitFor = other; }
                 else if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 return; // null and anything else: next frame

@@ -40,7 +40,7 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static EventSystem s_Current;
-        static EventSystem() { EngineLoop.Resetting += () => s_Current = null; }
+        static EventSystem() { EngineLoop.Resetting += () => { s_Current = null; InputFilter = null; }; }
 
         // Host hook: null lets every target through; the modality stand-in narrows it to the top modal.
         public static Func<GameObject, bool> InputFilter;

@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using strange.extensions.context.impl;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class MakeupTests
+{
+    static GameRecordStateModel Record { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameRecordStateModel>(); } }
+    static GameCharacterController Character { get { return GameObject.Find("CharacterRoot/MainCharacter").GetComponent<GameCharacterController>(); } }
+    static Transform Items { get { return GameObject.Find("Gride_CategoryItems").transform; } }
+    static GameObject ClearTool { get { return Items.Find("Makeup_Clear_Item_Prefab(Clone)/changeImage").gameObject; } }
+    // The lipstick's tip (two 80-unit steps along the tool held at 305°) and the clear tool's (beside the finger).
+    static readonly Vector2 LipstickTip = new Vector2(-92f, 131f), ClearTip = new Vector2(-52f, 24f);
+
+    static void EnterMakeUp()
+    {
+        GameRun.Boot();
+        GameRun.Enter(GameSceneID.MakeUp);
+    }
+
+    static Vector2 OnScreen(string name)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position);
+        return new Vector2(p.x, p.y);
+    }
+
+    // A stroke the way the event system delivers it: press, drag from right to left through `at`, release.
+    static void Stroke(GameObject target, Vector2 at)
+    {
+        EventSystem es = EventSystem.current;
+        Vector2 from = at + new Vector2(150f, 0f), to = at - new Vector2(40f, 0f), p = from;
+        Input.SetTouches(from);
+        es.Send(target, PointerEvent.Down, from);
+        EngineLoop.Step();
+        es.Send(target, PointerEvent.BeginDrag, from);
+        for (int i = 1; i <= 12; i++)
+        {
+            Vector2 q = Vector2.Lerp(from, to, i / 12f);
+            Input.SetTouches(q);
+            es.Send(target, PointerEvent.Drag, q, q - p);
+            p = q;
+            EngineLoop.Step();
+        }
+        Input.SetTouches();
+        es.Send(target, PointerEvent.EndDrag, to);
+        es.Send(target, PointerEvent.Up, to);
+        EngineLoop.Run(0.5f);
+    }
+
+    // Paint alpha of the face's make-up canvas where the screen point hits the face.
+    static float FacePaint(Vector2 screen)
+    {
+        GameObject head = GameObject.Find("CharacterRoot/MainCharacter/head");
+        RaycastHit hit;
+        Assert.True(head.GetComponent<MeshCollider>().Raycast(Camera.main.ScreenPointToRay(screen), out hit, Mathf.Infinity));
+        var canvas = (Texture2D)head.GetComponent<SkinnedMeshRenderer>().material.GetTexture("_DetailTex1");
+        return canvas.GetPixelBilinear(hit.textureCoord.x, hit.textureCoord.y).a;
+    }
+
+    static void ChooseLipstick()
+    {
+        EnterMakeUp();
+        // Touching the lipstick zooms in and turns the face to the camera.
+        GameRun.Do("tap Makeup_Lipstick", "tap lipstick_001_1", "wait 1");
+    }
+
+    [Fact]
+    public void ChoosingACategoryListsItsItemsWithTheToolsAndTheClearTool()
+    {
+        EnterMakeUp();
+        Assert.Equal(8, GameObject.Find("Gride_BigCategory").transform.childCount);
+        Assert.Equal("Makeup_EyeShadow", GameData.Instance.curCategoryName);
+        Assert.NotNull(Items.Find("eyeshadow_001_1/changeImage/ItemDragToolButton(Clone)"));
+
+        GameRun.Do("tap Makeup_Lipstick", "wait 1");
+        Assert.Equal("Makeup_Lipstick", GameData.Instance.curCategoryName);
+        var names = new List<string>();
+        foreach (Transform item in Items) names.Add(item.name);
+        Assert.Equal(new[] { "lipstick_001_1", "lipstick_002_1", "lipstick_003_1", "lipstick_004_1", "Makeup_Clear_Item_Prefab(Clone)" }, names);
+    }
+
+    [Fact]
+    public void DraggingTheLipstickAcrossTheLipsPaintsThemAndGivesStarsOncePerItem()
+    {
+        ChooseLipstick();
+        var stars = new List<int>();
+        System.Action<int, int> onStars = (count, value) => stars.Add(value);
+        TallenorSignals.GenerateStarSingal.AddListener(onStars);
+        Vector2 lips = OnScreen("Chun");
+        Assert.Equal(0f, FacePaint(lips));
+
+        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        Assert.True(FacePaint(lips) > 0.5f);
+        Assert.Equal(0f, FacePaint(OnScreen("EyeLeft")));
+        Assert.Contains("lipstick_001_1", GameData.Instance.listMakupUsedItems);
+        Assert.Contains("lipstick_001_1", Record.makeupAchievementsList);
+
+        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
+        Assert.Equal(new List<int> { Record.makeupSceneTimes == 1 ? 35 : 25 }, stars);
+    }
+
+    [Fact]
+    public void TheClearToolWipesTheLipsAndReportsWhetherThereWasPaint()
+    {
+        ChooseLipstick();
+        Vector2 lips = OnScreen("Chun");
+        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        var wiped = new List<bool>();
+        System.Action<bool> onWiped = had => wiped.Add(had);
+        GameData.Instance.makeupClearItemFinihedSignal.AddListener(onWiped);
+
+        Stroke(ClearTool, lips - ClearTip);
+        Assert.Equal(0f, FacePaint(lips));
+        Stroke(ClearTool, lips - ClearTip);
+        GameData.Instance.makeupClearItemFinihedSignal.RemoveListener(onWiped);
+        Assert.Equal(new List<bool> { true, false }, wiped);
+    }
+
+    [Fact]
+    public void TappingAnEyeColourPutsItOnAndTakesItOffButALockedOneOpensTheStore()
+    {
+        EnterMakeUp();
+        GameRun.Do("tap Makeup_Eyecolor", "tap eyecolor_002_1");
+        Assert.Equal("eyecolor_002_1", Character.GetDressupStatusRef(AssetCategoryType.Makeup_Eyecolor).targetAssetId);
+        GameRun.Do("tap eyecolor_002_1");
+        Assert.Null(Character.GetDressupStatusRef(AssetCategoryType.Makeup_Eyecolor));
+
+        GameRun.Do("tap eyecolor_004_1");
+        Assert.NotNull(GameObject.Find("MiniStorePrefab(Clone)"));
+        Assert.Null(Character.GetDressupStatusRef(AssetCategoryType.Makeup_Eyecolor));
+    }
+
+    [Fact]
+    public void AHintHandShowsForAnUnusedCategoryAndTheNextButtonComesWithTheGift()
+    {
+        ChooseLipstick();
+        EngineLoop.Run(2f);
+        Assert.NotNull(GameObject.Find("AniGesture(Clone)"));
+
+        // The drag tool's own hand plays its passes and ends.
+        Stroke(GameObject.Find("lipstick_001_1"), OnScreen("Chun") - LipstickTip);
+        GameRun.Do("tap Makeup_Cheek", "tap Makeup_Lipstick", "wait 3");
+        Assert.Null(GameObject.Find("AniGesture(Clone)"));
+
+        int visits = Record.makeupSceneTimes;
+        TallenorSignals.GameGenerGiftSignal.Dispatch();
+        EngineLoop.Run(1.5f);
+        Assert.Equal(visits + 1, Record.makeupSceneTimes);
+        Assert.True(GameObject.Find("MakeUp/nextButton").transform.localScale.x >= 1f);
+    }
+}

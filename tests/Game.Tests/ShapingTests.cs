@@ -1,0 +1,59 @@
+using strange.extensions.context.impl;
+using TabTale;
+using UnityEngine;
+using Xunit;
+
+public class ShapingTests
+{
+    static GameRecordStateModel Record { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameRecordStateModel>(); } }
+    static GameMorphController Morph { get { return GamePlayerDressController.Instance.mCharacterController.GetComponent<GameMorphController>(); } }
+
+    static string EnterShaping()
+    {
+        string data = GameRun.BootToMap();
+        GameRun.Enter(GameSceneID.Shaping);
+        return data;
+    }
+
+    [Fact]
+    public void TheDesignedFaceAndTheTypedNameAreKeptAfterFinishingAndARestart()
+    {
+        string data = EnterShaping();
+        GameObject next = Object.FindObjectOfType<GameShapingSceneManager>().nextButton;
+        GameRun.Do("tap Tab_Nose", "tap Nose_2");
+        Assert.Equal(2, Morph.GetMorphValue(DesignFaceStep.Nose));
+        Assert.Contains("Nose_2", GameData.Instance.designFaceDataList);
+        Assert.True(next.transform.localScale.x > 0.5f);
+
+        GameRun.Do("button HomeEditNameButton", "type Mira", "tap HomeEditNameOk");
+        Assert.Null(Object.FindObjectOfType<TextEditView>());
+        Assert.Equal("Mira", GameData.Instance.curCharacterName);
+        Assert.Equal("Mira", Object.FindObjectOfType<GameShapingSceneManager>().characterNameText.text);
+        GameRun.Do("button NextButton");
+        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map", 10f);
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        Assert.True(Record.HasKey("FirstFlowEnteredHome") && Record.HasKey("FansBar"));
+        GameRun.Do("quit");
+
+        GameRun.Boot(data);
+        Assert.Equal("Mira", GameData.Instance.curCharacterName);
+        GameRun.Enter(GameSceneID.Shaping);
+        Assert.Equal(2, Morph.GetMorphValue(DesignFaceStep.Nose));
+        GameRun.Do("tap Tab_Nose");
+        Assert.True(GameObject.Find("Nose_2").transform.Find("selectEffectObj").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ALockedFaceItemWantsAVideoAndAClosedRenameKeepsTheName()
+    {
+        EnterShaping();
+        GameRun.Do("tap Tab_Mouth", "tap Mouth_5");
+        Assert.Equal(0, Morph.GetMorphValue(DesignFaceStep.Mouth));
+        GameRun.Do("tap Mouth_5"); // opened by the watched video
+        Assert.Equal(5, Morph.GetMorphValue(DesignFaceStep.Mouth));
+
+        GameRun.Do("button HomeEditNameButton", "type Zed", "tap HomeEditNameClose");
+        Assert.Equal("Tallenor", GameData.Instance.curCharacterName);
+        Assert.Equal("Tallenor", Record.GetString(GameData.Instance.characterNameKey));
+    }
+}

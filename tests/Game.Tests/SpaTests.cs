@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using strange.extensions.context.impl;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class SpaTests
+{
+    static GameObject Client { get { return GameObject.Find("CharacterRoot/Stooge_0"); } }
+    static Texture2D Face { get { return (Texture2D)Client.transform.Find("head").GetComponent<SkinnedMeshRenderer>().material.GetTexture("_DetailTex1"); } }
+    static Color FaceAt(float u, float v) { return Face.GetPixelBilinear(u, v); }
+
+    // The spa is bought here: on this machine it shows its lock.
+    static void EnterSpa()
+    {
+        GameRun.Boot(null, GameProductId.Spa);
+        GameRun.Enter(GameSceneID.Spa);
+        GameRun.Do("wait 1");
+    }
+
+    static bool Selected(string category)
+    {
+        GameObject button = GameObject.Find(category);
+        return button.GetComponent<Image>().sprite == button.GetComponent<GameSpaCategoryView>().selectSprite;
+    }
+
+    // Presses a tool, carries it so its steam (100 units above the finger) is over the client's face,
+    // holds it there and lets go.
+    static void HoldOverFace(string tool, float seconds)
+    {
+        EventSystem es = EventSystem.current;
+        GameObject target = GameObject.Find(tool);
+        Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position), f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
+        Vector2 from = new Vector2(s.x, s.y), to = new Vector2(f.x, f.y - 100f), p = from;
+        Input.SetTouches(from);
+        es.Send(target, PointerEvent.Down, from);
+        EngineLoop.Step();
+        es.Send(target, PointerEvent.BeginDrag, from);
+        for (int i = 1; i <= 10; i++)
+        {
+            Vector2 q = Vector2.Lerp(from, to, i / 10f);
+            Input.SetTouches(q);
+            es.Send(target, PointerEvent.Drag, q, q - p);
+            p = q;
+            EngineLoop.Step();
+        }
+        EngineLoop.Run(seconds);
+        Input.SetTouches();
+        es.Send(target, PointerEvent.EndDrag, to);
+        es.Send(target, PointerEvent.Up, to);
+        EngineLoop.Run(0.5f);
+    }
+
+    [Fact]
+    public void TheClientComesWithPimplesAndTreatmentLayersAndTheFirstStepChosen()
+    {
+        EnterSpa();
+        var worn = Client.GetComponent<GameCharacterController>();
+        Assert.Equal("towel_001_1", worn.GetDressupStatusRef(AssetCategoryType.Spa_Towel).targetAssetId);
+        Assert.Same(MVCSContext.firstContext.injectionBinder.GetInstance<GameMakeupController>().mMainMakeupKit.Canvas, Face);
+        Vector2 pimple = GameData.Instance.mRandPimplePos[0];
+        Assert.True(FaceAt(pimple.x, pimple.y).a > 0.5f);
+        Assert.True(FaceAt(0.5f, 0.5f).a > 0.5f);     // nose strip
+        Assert.Equal(0f, FaceAt(0.95f, 0.95f).a);     // outside every layer
+        Assert.True(Selected("Spa_Cleanser"));
+    }
+
+    [Fact]
+    public void TappingATreatmentSelectsItAndReleasesTheOther()
+    {
+        EnterSpa();
+        GameRun.Do("tap Spa_Mask");
+        Assert.True(Selected("Spa_Mask"));
+        Assert.False(Selected("Spa_Cleanser"));
+    }
+
+    [Fact]
+    public void SteamHeldOverTheFaceFinishesTheStepGivesItsStarsAndChoosesTheNext()
+    {
+        EnterSpa();
+        var stars = new List<int>();
+        System.Action<int, int> onStars = (count, value) => stars.Add(count * 100 + value);
+        TallenorSignals.GenerateStarSingal.AddListener(onStars);
+        HoldOverFace("Tool_Steam", 2f);
+        Assert.DoesNotContain(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
+
+        HoldOverFace("Tool_Steam", 4f);
+        TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
+        Assert.Contains(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
+        Assert.Equal(new List<int> { 513 }, stars);
+        Assert.True(Selected("Spa_Pouch"));
+    }
+
+    [Fact]
+    public void AFinishedTreatmentTakesOnlyItsOwnLayerOffTheFace()
+    {
+        EnterSpa();
+        Color[] before = Face.GetPixels();
+        HoldOverFace("Tool_Perfume", 3f);
+        Assert.Contains(AssetCategoryType.Spa_Perfume, GameData.Instance.listSpaOverCategory);
+        Assert.Equal(before, Face.GetPixels());
+
+        Color nose = FaceAt(0.5f, 0.5f), steam = FaceAt(0.35f, 0.4f);
+        HoldOverFace("Tool_Steam", 4f);
+        Assert.NotEqual(steam, FaceAt(0.35f, 0.4f));
+        Assert.Equal(nose, FaceAt(0.5f, 0.5f));
+    }
+
+    [Fact]
+    public void DraggingBesideTheClientTurnsItAndLeavingTakesItAway()
+    {
+        EnterSpa();
+        float yaw = Client.transform.localEulerAngles.y;
+        GameRun.Do("drag screen 100 0");
+        // Half a degree per pixel the other way (the gesture keeps its first pixels to recognise itself).
+        Assert.InRange(yaw - Client.transform.localEulerAngles.y, 40f, 50.1f);
+
+        GameRun.Enter(GameSceneID.Map);
+        Assert.Null(Client);
+        Assert.Null(MVCSContext.firstContext.injectionBinder.GetInstance<GameMakeupController>().mMainMakeupKit);
+    }
+}
