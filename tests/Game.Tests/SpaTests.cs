@@ -10,6 +10,9 @@ public class SpaTests
     static GameObject Client { get { return GameObject.Find("CharacterRoot/Stooge_0"); } }
     static Texture2D Face { get { return (Texture2D)Client.transform.Find("head").GetComponent<SkinnedMeshRenderer>().material.GetTexture("_DetailTex1"); } }
     static Color FaceAt(float u, float v) { return Face.GetPixelBilinear(u, v); }
+    static TallenorMakeupPaintKit Kit { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameMakeupController>().mMainMakeupKit; } }
+    // Whether a treatment layer of the client's face (GameSpaSetupCommand's layer ids) holds paint.
+    static bool Layer(int id) { Kit.SetCurrentCanvasLayer(id); return Kit.HavePaint; }
 
     // The spa is bought here: on this machine it shows its lock.
     static void EnterSpa()
@@ -58,11 +61,10 @@ public class SpaTests
         EnterSpa();
         var worn = Client.GetComponent<GameCharacterController>();
         Assert.Equal("towel_001_1", worn.GetDressupStatusRef(AssetCategoryType.Spa_Towel).targetAssetId);
-        Assert.Same(MVCSContext.firstContext.injectionBinder.GetInstance<GameMakeupController>().mMainMakeupKit.Canvas, Face);
+        Assert.Same(Kit.Canvas, Face);
         Vector2 pimple = GameData.Instance.mRandPimplePos[0];
         Assert.True(FaceAt(pimple.x, pimple.y).a > 0.5f);
-        Assert.True(FaceAt(0.5f, 0.5f).a > 0.5f);     // nose strip
-        Assert.Equal(0f, FaceAt(0.95f, 0.95f).a);     // outside every layer
+        Assert.All(new[] { 1, 2, 3, 4, 5, 6, 7 }, id => Assert.True(Layer(id)));
         Assert.True(Selected("Spa_Cleanser"));
     }
 
@@ -101,10 +103,9 @@ public class SpaTests
         Assert.Contains(AssetCategoryType.Spa_Perfume, GameData.Instance.listSpaOverCategory);
         Assert.Equal(before, Face.GetPixels());
 
-        Color nose = FaceAt(0.5f, 0.5f), steam = FaceAt(0.35f, 0.4f);
         HoldOverFace("Tool_Steam", 4f);
-        Assert.NotEqual(steam, FaceAt(0.35f, 0.4f));
-        Assert.Equal(nose, FaceAt(0.5f, 0.5f));
+        Assert.False(Layer(4));
+        Assert.True(Layer(2) && Layer(3));
     }
 
     [Fact]
