@@ -67,7 +67,7 @@ public class GameContext : MVCSContext
 
 /// <summary>
 /// The boot scene's root: starts the context, keeps the root views across scene loads and opens
-/// the cover page, whose start button leads to the map.
+/// the cover page with its age gate; the start button leads to the map.
 /// </summary>
 public class GameContextView : ContextView
 {
@@ -88,7 +88,15 @@ public class GameContextView : ContextView
     void Start()
     {
         TallenorSignals.tallenorUIButtonIdSignal.AddListener(OnUIButtonById);
+        GameData.Instance.loadLevelFinishedSignal.AddListener(OnLevelLoaded);
         GameMainController.Instance.EnterScene(GameSceneID.CoverPage);
+    }
+
+    // The cover page asks for the player's age (the age gate shows until its popup records it).
+    void OnLevelLoaded()
+    {
+        if (GameData.Instance.CurSceneID == GameSceneID.CoverPage)
+            GameMainController.Instance.ShowAgeGatePopup();
     }
 
     void OnUIButtonById(TallenorUIButtonId id)

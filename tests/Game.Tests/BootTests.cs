@@ -4,16 +4,21 @@ using Xunit;
 public class BootTests
 {
     [Fact]
-    public void BootOpensTheCoverPageAndRestoresTheSavedPlayerAfterARestart()
+    public void BootOpensTheCoverPageWithItsAgeGateAndRestoresTheSavedPlayerAfterARestart()
     {
-        string data = GameRun.BootToMap();
+        string data = GameRun.Boot();
+        Assert.NotNull(GameObject.Find("GameAgeGatePopup(Clone)"));
+        GameRun.Do("button CoverPage_Start", "wait 3");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
         Assert.True(GameData.Instance.AppIsNewInstalled);
         int sessions = GameRun.Record.totalSessionNum;
         GameRun.Record.SetData(GameData.Instance.characterNameKey, "Zoe");
+        GameRun.Record.SetData(GameMainController.Instance.AgeGatePopupKey, true);
         GameRun.Do("quit");
 
         GameRun.Boot(data);
         Assert.Equal("CoverPage", SceneLoader.CurrentScene);
+        Assert.Null(GameObject.Find("GameAgeGatePopup(Clone)"));
         Assert.False(GameData.Instance.AppIsNewInstalled);
         Assert.Equal("Zoe", GameData.Instance.curCharacterName);
         Assert.Equal(sessions + 1, GameRun.Record.totalSessionNum);
