@@ -3,6 +3,7 @@ using System.IO;
 using TabTale;
 using strange.extensions.context.impl;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -50,5 +51,29 @@ public static class GameRun
         GameMainController.Instance.EnterScene(id);
         EngineLoop.RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(id.GetSceneName(), SceneLoader.CurrentScene);
+    }
+
+    /// <summary>A press on target, a drag from one screen point to another over some frames, a hold, and the release.</summary>
+    public static void Drag(GameObject target, Vector2 from, Vector2 to, int frames, float holdSeconds = 0f)
+    {
+        EventSystem es = EventSystem.current;
+        Vector2 p = from;
+        Input.SetTouches(from);
+        es.Send(target, PointerEvent.Down, from);
+        EngineLoop.Step();
+        es.Send(target, PointerEvent.BeginDrag, from);
+        for (int i = 1; i <= frames; i++)
+        {
+            Vector2 q = Vector2.Lerp(from, to, (float)i / frames);
+            Input.SetTouches(q);
+            es.Send(target, PointerEvent.Drag, q, q - p);
+            p = q;
+            EngineLoop.Step();
+        }
+        EngineLoop.Run(holdSeconds);
+        Input.SetTouches();
+        es.Send(target, PointerEvent.EndDrag, to);
+        es.Send(target, PointerEvent.Up, to);
+        EngineLoop.Run(0.5f);
     }
 }

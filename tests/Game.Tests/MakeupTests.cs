@@ -28,24 +28,7 @@ public class MakeupTests
     // A stroke the way the event system delivers it: press, drag from right to left through `at`, release.
     static void Stroke(GameObject target, Vector2 at)
     {
-        EventSystem es = EventSystem.current;
-        Vector2 from = at + new Vector2(150f, 0f), to = at - new Vector2(40f, 0f), p = from;
-        Input.SetTouches(from);
-        es.Send(target, PointerEvent.Down, from);
-        EngineLoop.Step();
-        es.Send(target, PointerEvent.BeginDrag, from);
-        for (int i = 1; i <= 12; i++)
-        {
-            Vector2 q = Vector2.Lerp(from, to, i / 12f);
-            Input.SetTouches(q);
-            es.Send(target, PointerEvent.Drag, q, q - p);
-            p = q;
-            EngineLoop.Step();
-        }
-        Input.SetTouches();
-        es.Send(target, PointerEvent.EndDrag, to);
-        es.Send(target, PointerEvent.Up, to);
-        EngineLoop.Run(0.5f);
+        GameRun.Drag(target, at + new Vector2(150f, 0f), at - new Vector2(40f, 0f), 12);
     }
 
     // Paint alpha of the face's make-up canvas where the screen point hits the face.

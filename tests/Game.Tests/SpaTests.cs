@@ -32,27 +32,9 @@ public class SpaTests
     // holds it there and lets go.
     static void HoldOverFace(string tool, float seconds)
     {
-        EventSystem es = EventSystem.current;
         GameObject target = GameObject.Find(tool);
         Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position), f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
-        Vector2 from = new Vector2(s.x, s.y), to = new Vector2(f.x, f.y - 100f), p = from;
-        Input.SetTouches(from);
-        es.Send(target, PointerEvent.Down, from);
-        EngineLoop.Step();
-        es.Send(target, PointerEvent.BeginDrag, from);
-        for (int i = 1; i <= 10; i++)
-        {
-            Vector2 q = Vector2.Lerp(from, to, i / 10f);
-            Input.SetTouches(q);
-            es.Send(target, PointerEvent.Drag, q, q - p);
-            p = q;
-            EngineLoop.Step();
-        }
-        EngineLoop.Run(seconds);
-        Input.SetTouches();
-        es.Send(target, PointerEvent.EndDrag, to);
-        es.Send(target, PointerEvent.Up, to);
-        EngineLoop.Run(0.5f);
+        GameRun.Drag(target, new Vector2(s.x, s.y), new Vector2(f.x, f.y - 100f), 10, seconds);
     }
 
     [Fact]
