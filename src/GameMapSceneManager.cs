@@ -72,6 +72,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         TallenorSignals.DragGestureSignal.AddListener(onDragGestureHandler);
         TallenorSignals.refreshButtonRvSignal.AddListener(onRefreshRvHandler);
         TallenorSignals.refreshRankStatusSignal.AddListener(SetAvatarStatus);
+        gameData.playRecordVideoSignal.AddListener(PlayRecordVideo);
 
         // maxStar grows with the number of completed shows: 1 for none, 2 after one, and 3 from
         // two onwards.
@@ -113,6 +114,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         TallenorSignals.DragGestureSignal.RemoveListener(onDragGestureHandler);
         TallenorSignals.refreshButtonRvSignal.RemoveListener(onRefreshRvHandler);
         TallenorSignals.refreshRankStatusSignal.RemoveListener(SetAvatarStatus);
+        gameData.playRecordVideoSignal.RemoveListener(PlayRecordVideo);
         dressController.ShowOrHideCharacters(true);
         Input.multiTouchEnabled = recordTouch;
 		
@@ -1203,6 +1205,20 @@ public class GameMapSceneManager : GameSceneManagerBase
         {
             obj = Instantiate<GameObject>(obj);
         }
+    }
+
+    /// <summary>
+    /// A show picked in the map's popups plays on the show's stage loaded over the map, so the
+    /// popup stays open under it (RankPrefabView leaves the back key to the player meanwhile); the
+    /// player's "VideoBack" at its end returns to the popup. An empty record (no show yet) plays nothing.
+    /// </summary>
+    void PlayRecordVideo(string pJson, bool pValue)
+    {
+        if (string.IsNullOrEmpty(pJson))
+            return;
+        gameData.curRecordVideoData = LitJson.JsonMapper.ToObject<RecordVideoData>(pJson);
+        gameData.isPlayingRecord = true;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameSceneID.Show.GetSceneName(), UnityEngine.SceneManagement.LoadSceneMode.Additive);
     }
 
     enum PlayStatus

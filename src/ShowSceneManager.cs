@@ -9,7 +9,8 @@ using UnityEngine;
 /// The Show scene's steps (its manager is not in src/), in the order the views imply: entering →
 /// DesignStage; the stage's next button → DesignDance; the routine's OK → PlayDance; the dance's end →
 /// the final score: the show's record saved, the completed-show count, the new-video popup; the replay
-/// button ("ShowFinalScoreReplay") → Replay of the recorded effects.
+/// button ("ShowFinalScoreReplay") → Replay of the recorded effects. Loaded over the map to play a
+/// record picked there (gameData.isPlayingRecord set), it replays that record and closes on "VideoBack".
 /// </summary>
 public class ShowSceneManager : GameSceneManagerBase
 {
@@ -18,18 +19,19 @@ public class ShowSceneManager : GameSceneManagerBase
     public StagramStateModel stagramModel { get; set; }
     public Transform[] slots;
     public CrewRandomWarmUpAnim[] crew;
-    bool paused;
+    bool paused, overMap;
 
     // Runs before the views of the row register: a new show starts from empty data.
     protected override void OnRegister()
     {
         base.OnRegister();
+        overMap = gameData.isPlayingRecord;
         gameData.listDesignStageData.Clear();
         gameData.listRecordDesignStage.Clear();
         gameData.listRecordDanceEffect.Clear();
         gameData.designDanceDataArray = new[] { -1, -1, -1, -1 };
         gameData.listAvailableDanceItem = new List<Transform>(slots);
-        gameData.curRecordVideoData = new RecordVideoData { isMy = true };
+        if (!overMap) gameData.curRecordVideoData = new RecordVideoData { isMy = true };
         gameData.EffectsScore = 0;
         TallenorSignals.processDanceStepSignal.AddListener(OnStep);
         TallenorSignals.GameCommonNameButtonSignal.AddListener(OnNameButton);
@@ -46,8 +48,9 @@ public class ShowSceneManager : GameSceneManagerBase
 
     IEnumerator Enter()
     {
-        while (!mainController.SceneTranstionFinished) yield return null;
-        Step(DanceStep.DesignStage);
+        do yield return null; while (!mainController.SceneTranstionFinished); // the row's views wake first
+        if (overMap) foreach (string model in gameData.curRecordVideoData.sceneModels) gameData.curDanceItemSelectSignal.Dispatch(DanceStep.DesignStage, model);
+        Step(overMap ? DanceStep.Replay : DanceStep.DesignStage);
     }
 
     public void Step(DanceStep step) { TallenorSignals.processDanceStepSignal.Dispatch(step); }
@@ -66,9 +69,17 @@ public class ShowSceneManager : GameSceneManagerBase
         if (step == DanceStep.PlayDance || step == DanceStep.Replay) StartCoroutine(Play(step == DanceStep.Replay));
     }
 
+    // Over the map the back key is the player's back (the popup under it leaves the key to the player).
+    protected override bool ProcessBackkeyEvent()
+    {
+        if (overMap) TallenorSignals.GameCommonNameButtonSignal.Dispatch("VideoBack");
+        return overMap || base.ProcessBackkeyEvent();
+    }
+
     void OnNameButton(string name)
     {
         if (name == "ShowFinalScoreReplay") Step(DanceStep.Replay);
+        if (name == "VideoBack" && overMap) Destroy(gameObject);
     }
 
     // The dance: one MoveSeconds per placed move; the time index (timeBaseFactor per second) stamps
@@ -94,6 +105,8 @@ public class ShowSceneManager : GameSceneManagerBase
             yield return null;
         }
         gameData.canPlayDanceEffect = gameData.isPlayingRecord = false;
+        if (replay) TallenorSignals.GameCommonNameButtonSignal.Dispatch("VideoBack");
+        if (overMap) yield break;
         Step(DanceStep.Finished);
         gameData.showEffectRoseSingal.Dispatch(0);
         if (!replay) SaveShow(record);

@@ -85,6 +85,35 @@ public class RankTests
         Assert.Equal(1, Record.GetInt("RankVideoWatchedNum"));
     }
 
+    [Fact]
+    public void ARowsShowPlaysOnTheStageOverTheMapAndReturnsToTheLeaderboard()
+    {
+        OpenLeaderboard();
+        string name = Row(3).mPlayerName.text;
+        RecordVideoData rival = Rivals().First(v => v.showName == name);
+        int effects = 0;
+        string back = null;
+        GameData.Instance.curDanceItemSelectSignal.AddListener((step, effect) => effects += step == DanceStep.PlayDance ? 1 : 0);
+        TallenorSignals.GameCommonNameButtonSignal.AddListener(n => back = n);
+        GameRun.Do("tap RankLine3", "wait 1");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        Assert.NotNull(GameObject.Find("Show"));
+        Assert.True(GameData.Instance.isPlayingRecord);
+        Assert.Equal(name, GameData.Instance.curRecordVideoData.showName);
+        EngineLoop.RunUntil(() => back == "VideoBack", 30f);
+        Assert.Equal(rival.danceEffectData.Count, effects);
+        GameRun.Do("wait 0.5");
+        Assert.Null(GameObject.Find("Show"));
+        Assert.NotNull(Popup);
+        Assert.False(GameData.Instance.isPlayingRecord);
+
+        // The back key while a show plays leaves the show, not the map.
+        GameRun.Do("tap RankLine3", "wait 1", "key Escape", "wait 1");
+        Assert.Null(GameObject.Find("Show"));
+        Assert.NotNull(Popup);
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+    }
+
     static System.Collections.Generic.IEnumerable<RecordVideoData> Rivals()
     {
         return Record.RankVideoList.Select(s => JsonMapper.ToObject<RecordVideoData>(s)).ToList();

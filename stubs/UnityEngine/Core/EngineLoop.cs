@@ -81,11 +81,14 @@ namespace UnityEngine
         // The live root objects (this scene's and the DontDestroyOnLoad ones), for the host's listing.
         public static IEnumerable<GameObject> RootObjects { get { return Engine.roots.Where(r => !r.destroyed && !r.isTemplate).ToArray(); } }
 
-        // Drops every root not kept by DontDestroyOnLoad, builds the scene with Awake deferred, fills blanks, then Awake/OnEnable in creation order.
-        public static void Load(string name)
+        // Drops every root not kept by DontDestroyOnLoad (unless additive), builds the scene with Awake deferred, fills blanks, then Awake/OnEnable in creation order.
+        public static void Load(string name, bool additive = false)
         {
-            foreach (var root in Engine.roots.ToArray()) if (!root.dontDestroy) Engine.DestroyNow(root);
-            CurrentScene = name;
+            if (!additive)
+            {
+                foreach (var root in Engine.roots.ToArray()) if (!root.dontDestroy) Engine.DestroyNow(root);
+                CurrentScene = name;
+            }
             var created = Engine.BeginDefer();
             try
             {
@@ -176,5 +179,16 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return (float)now; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }
+    }
+}
+
+// Stand-in for UnityEngine.SceneManagement (engine): a scene loaded by name, alone or over the loaded ones.
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { SceneLoader.Load(sceneName, mode == LoadSceneMode.Additive); }
     }
 }
