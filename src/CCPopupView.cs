@@ -50,12 +50,7 @@ public class CCPopupView : GameView, IBackButtonListener
     protected virtual void OnButtonClick(CCButton button) { }
 
     /// <summary>Ends the popup: closes its modal, or destroys it when it was not opened as one.</summary>
-    protected virtual void PlayEnd()
-    {
-        AppModalView modal = GetComponent<AppModalView>();
-        if (modal != null) modal.Close();
-        else Destroy(gameObject);
-    }
+    protected virtual void PlayEnd() { CommonPopupBase.End(this); }
 
     public virtual bool OnBackButtonPress()
     {

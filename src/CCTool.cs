@@ -57,8 +57,5 @@ public static class CCTool
     /// <summary>The current time for file names, e.g. "20240131_154502123" (to the millisecond, one file per shot).</summary>
     public static string GetTime() { return DateTime.Now.ToString("yyyyMMdd_HHmmssfff"); }
 
-    public static Sprite TextureToSprite(Texture2D tex)
-    {
-        return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-    }
+    public static Sprite TextureToSprite(Texture2D tex) { return CommonKit.TextureToSprite(tex); }
 }

@@ -9,14 +9,9 @@ using UnityEngine;
 public static class CommonKit
 {
     const string TimeFormat = "yyyyMMddHHmmssfff";
-    static string rootUrl;
 
-    /// <summary>URL of the folder holding saved photos (persistentDataPath unless set).</summary>
-    public static string AssetpersistentDataRootUrl
-    {
-        get { return rootUrl ?? "file://" + Application.persistentDataPath + "/"; }
-        set { rootUrl = value; }
-    }
+    /// <summary>URL of the folder holding saved photos.</summary>
+    public static string AssetpersistentDataRootUrl { get { return "file://" + Application.persistentDataPath + "/"; } }
 
     /// <summary>Time stamp used in photo file names and feed posts.</summary>
     public static string RecordCurTime()

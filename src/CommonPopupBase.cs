@@ -103,11 +103,13 @@ public class CommonPopupBase : GameView, IBackButtonListener
     }
 
     /// <summary>Ends the popup: closes its modal, or destroys it when it was not opened as one.</summary>
-    protected virtual void PlayEnd()
+    protected virtual void PlayEnd() { End(this); }
+
+    internal static void End(Component popup)
     {
-        AppModalView modal = GetComponent<AppModalView>();
+        AppModalView modal = popup.GetComponent<AppModalView>();
         if (modal != null) modal.Close();
-        else Destroy(gameObject);
+        else Destroy(popup.gameObject);
     }
 
     /// <summary>Turns the popup's buttons on or off.</summary>

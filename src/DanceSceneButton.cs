@@ -8,8 +8,8 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class DanceSceneButton : MonoBehaviour, IPointerDownHandler
 {
-    public const float Life = 1.6f, PerfectFrom = 0.75f, Grace = 0.25f;
-    public const int Score = 10, PerfectScore = 20;
+    const float Life = 1.6f, PerfectFrom = 0.75f, Grace = 0.25f;
+    const int Score = 10, PerfectScore = 20;
 
     float mSpeed = 1f, mElapsed;
     bool mDone;

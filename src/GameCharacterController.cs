@@ -17,9 +17,9 @@ public class GameCharacterController : MonoBehaviour
     Coroutine mFaceRoutine;
 
     public string selfCharacterName { get; set; }
-    public Transform mCharacterTrans { get { return transform; } set { } }
+    public Transform mCharacterTrans { get { return transform; } }
     /// <summary>Items are built at once, so the character is ready right after each request.</summary>
-    public bool IsAllClothReady { get; set; } = true;
+    public bool IsAllClothReady { get { return true; } }
     /// <summary>True while the character turns to the camera.</summary>
     public bool IsFacingCamera { get; set; }
 
@@ -165,7 +165,6 @@ public class GameCharacterController : MonoBehaviour
         data.targetCategoryType = category;
         data.targetSMRs = new List<SkinnedMeshRenderer> { smr };
         mWorn.Add(data);
-        IsAllClothReady = true;
         Debug.Log(selfCharacterName + " wears " + id + " (" + category + ")");
         SaveIfMain();
         return data;

@@ -28,31 +28,26 @@ public class GameMakeupController
 
     public void SetMakeupTarget(Transform target)
     {
-        // Setting the same part again keeps its kit, so another tool does not wipe the paint.
-        if (target == MakeupTargetTrans && mMakeupKit != null) return;
+        mMakeupKit = KitFor(target, MakeupTargetTrans, mMakeupKit, null, mCurrMakeupStepData);
         MakeupTargetTrans = target;
-        mMakeupKit = NewKit(target, null, mCurrMakeupStepData);
     }
 
     public void SetMakeupEyeShadowTarget(Transform target)
     {
-        if (target == MakeupEyeShadowTarget && mMakeupEyeShadowKit != null) return;
+        mMakeupEyeShadowKit = KitFor(target, MakeupEyeShadowTarget, mMakeupEyeShadowKit, null, mCurrEyeShadowMakeupStepData);
         MakeupEyeShadowTarget = target;
-        mMakeupEyeShadowKit = NewKit(target, null, mCurrEyeShadowMakeupStepData);
     }
 
     public void SetMakeupEyeLashTarget(Transform target)
     {
-        if (target == MakeupEyeLashTarget && mMakeupEyeLashKit != null) return;
+        mMakeupEyeLashKit = KitFor(target, MakeupEyeLashTarget, mMakeupEyeLashKit, null, mCurrEyeLashMakeupStepData);
         MakeupEyeLashTarget = target;
-        mMakeupEyeLashKit = NewKit(target, null, mCurrEyeLashMakeupStepData);
     }
 
     public void SetMakeupPaintingTarget(Transform target, string texPropertyName)
     {
-        if (target == MakeupPaintingTarget && mMakeupPaintingKit != null) return;
+        mMakeupPaintingKit = KitFor(target, MakeupPaintingTarget, mMakeupPaintingKit, texPropertyName, mCurrPaintingMakeupStepData);
         MakeupPaintingTarget = target;
-        mMakeupPaintingKit = NewKit(target, texPropertyName, mCurrPaintingMakeupStepData);
     }
 
     /// <summary>The spa paints through its own main kit; this only prepares the hit target.</summary>
@@ -95,13 +90,15 @@ public class GameMakeupController
             if (kit != null) kit.ReleaseTextures();
     }
 
-    static TallenorMakeupPaintKit NewKit(Transform target, string texPropertyName, MakeupStepData data)
+    // Setting the same part again keeps its kit, so another tool does not wipe the paint.
+    static TallenorMakeupPaintKit KitFor(Transform target, Transform current, TallenorMakeupPaintKit kit, string texPropertyName, MakeupStepData data)
     {
+        if (target == current && kit != null) return kit;
         if (target == null) return null;
         AddHitCollider(target);
-        var kit = new TallenorMakeupPaintKit(target.gameObject, texPropertyName);
-        Apply(kit, data);
-        return kit;
+        var made = new TallenorMakeupPaintKit(target.gameObject, texPropertyName);
+        Apply(made, data);
+        return made;
     }
 
     // The tools ray-cast the painted part's own collider to find the uv under the tool.

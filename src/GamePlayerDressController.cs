@@ -14,12 +14,11 @@ using UnityEngine;
 /// </summary>
 public class GamePlayerDressController : GameView
 {
-    public const string MainCharacterName = "MainCharacter";
+    const string MainCharacterName = "MainCharacter";
     // Worn when the record has nothing in their category: the face, body and eye parts and a hair.
     static readonly string[] BaseParts = { "head_001", "body_001", "eyelash_002", "eyeshadow_001_1", "eyecolor_001_1", "eyebrow_001_1", "hair_009_8" };
     static readonly AssetCategoryType[] DressCategories = {
-        AssetCategoryType.Dressup_Hair, AssetCategoryType.Dressup_Leotards, AssetCategoryType.Dressup_Tutus, AssetCategoryType.Dressup_Tights,
-        AssetCategoryType.Dressup_Shoes, AssetCategoryType.Dressup_Hairdeco, AssetCategoryType.Dressup_Earrings, AssetCategoryType.Dressup_Necklace };
+        AssetCategoryType.Dressup_Leotards, AssetCategoryType.Dressup_Shoes, AssetCategoryType.Dressup_Earrings };
     static readonly AssetCategoryType[] MakeupCategories = {
         AssetCategoryType.Makeup_Eyebrow, AssetCategoryType.Makeup_Eyecolor, AssetCategoryType.Makeup_Eyelash,
         AssetCategoryType.Makeup_EyeShadow, AssetCategoryType.Makeup_Lipstick, AssetCategoryType.Makeup_Cheek };
@@ -37,11 +36,11 @@ public class GamePlayerDressController : GameView
     readonly Dictionary<string, AssetCategoryType> mKnownCategories = new Dictionary<string, AssetCategoryType>();
     Transform mRoot;
 
-    public Transform mCharacterRootTrans { get { return Root(); } set { mRoot = value; } }
+    public Transform mCharacterRootTrans { get { return Root(); } }
     public GameCharacterController mCharacterController { get; set; }
-    public Transform mCharacterTrans { get { return mCharacterController != null ? mCharacterController.transform : null; } set { } }
+    public Transform mCharacterTrans { get { return mCharacterController != null ? mCharacterController.transform : null; } }
     public GameCharacterController mCurCharacterController { get; set; }
-    public Transform mCurCharacterTrans { get { return mCurCharacterController != null ? mCurCharacterController.transform : null; } set { } }
+    public Transform mCurCharacterTrans { get { return mCurCharacterController != null ? mCurCharacterController.transform : null; } }
 
     public string currentCategory { get; set; }
     public List<string> changedCategory { get; set; } = new List<string>();

@@ -107,7 +107,7 @@ public static class GameTables
         "eyelash_002", "eyeshadow_001_1", "eyecolor_001_1", "eyebrow_001_1" };
 
     // ---- Hair salon: colours (index 1..8) and styles ("hair_009" is the salon's default style).
-    public static readonly string[] HairStyles = { "hair_001", "hair_003", "hair_004", "hair_006", "hair_009" };
+    static readonly string[] HairStyles = { "hair_001", "hair_003", "hair_004", "hair_006", "hair_009" };
     static readonly Color[] HairColors = {
         new Color(0.1f, 0.08f, 0.07f, 1f), new Color(0.55f, 0.35f, 0.2f, 1f), new Color(0.39f, 0.21f, 0.03f, 1f), new Color(0.95f, 0.8f, 0.45f, 1f),
         new Color(0.8f, 0.25f, 0.15f, 1f), new Color(0.95f, 0.55f, 0.7f, 1f), new Color(0.5f, 0.35f, 0.8f, 1f), new Color(0.3f, 0.55f, 0.9f, 1f) };

@@ -14,7 +14,7 @@ using UnityEngine;
 /// </summary>
 public class ShowSceneManager : GameSceneManagerBase
 {
-    public const float MoveSeconds = 4f; // each placed move dances this long
+    const float MoveSeconds = 4f; // each placed move dances this long
     [Inject]
     public StagramStateModel stagramModel { get; set; }
     public Transform[] slots;

@@ -8,7 +8,6 @@ public class FingerGestures : MonoBehaviour
 {
     public enum SwipeDirection
     {
-        None = 0,
         Right = 1 << 0,
         Left = 1 << 1,
         Up = 1 << 2,
@@ -25,9 +24,9 @@ public class FingerGestures : MonoBehaviour
     public event Action<PinchGesture> OnPinch;
     public event Action<SwipeGesture> OnSwipe;
 
-    public float MoveTolerance = 5f;       // pixels a finger (or finger gap) moves before a drag (pinch) starts
-    public float SwipeMinDistance = 50f;   // pixels
-    public float SwipeMaxDuration = 1f;    // seconds
+    const float MoveTolerance = 5f;       // pixels a finger (or finger gap) moves before a drag (pinch) starts
+    const float SwipeMinDistance = 50f;   // pixels
+    const float SwipeMaxDuration = 1f;    // seconds
 
     class Finger
     {
@@ -62,7 +61,7 @@ public class FingerGestures : MonoBehaviour
             {
                 f = new Finger { id = h.Key, start = h.Value, pos = h.Value, prev = h.Value, startTime = Time.time };
                 fingers.Add(f);
-                Raise(OnFingerDown, new FingerDownEvent { Finger = f.id, Position = f.pos });
+                Raise(OnFingerDown, new FingerDownEvent());
             }
             f.prev = f.pos;
             f.pos = h.Value;
@@ -86,7 +85,7 @@ public class FingerGestures : MonoBehaviour
             Vector2 move = new Vector2(f.pos.x - f.start.x, f.pos.y - f.start.y);
             if (f.alone && Length(move) >= SwipeMinDistance && Time.time - f.startTime <= SwipeMaxDuration)
                 Raise(OnSwipe, new SwipeGesture { StartPosition = f.start, Position = f.pos, Direction = DirectionOf(move) });
-            Raise(OnFingerUp, new FingerUpEvent { Finger = f.id, Position = f.pos });
+            Raise(OnFingerUp, new FingerUpEvent());
         }
     }
 

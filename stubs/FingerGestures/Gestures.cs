@@ -3,7 +3,6 @@ using UnityEngine;
 
 public enum ContinuousGesturePhase
 {
-    None,
     Started,
     Updated,
     Ended,
@@ -39,16 +38,7 @@ public class SwipeGesture : Gesture
     public FingerGestures.SwipeDirection Direction { get; set; }
 }
 
-public abstract class FingerEvent
-{
-    public int Finger { get; internal set; } // the touch's fingerId
-    public Vector2 Position { get; internal set; }
-}
+// A finger touching down / lifting (callers only need the moment).
+public class FingerDownEvent { }
 
-public class FingerDownEvent : FingerEvent
-{
-}
-
-public class FingerUpEvent : FingerEvent
-{
-}
+public class FingerUpEvent { }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 public enum LeanTweenType
 {
-    notUsed, linear, easeOutQuad, easeInSine, easeOutSine, easeInOutSine,
+    linear, easeOutQuad, easeInSine, easeOutSine, easeInOutSine,
     easeInBack, easeOutBack, easeOutElastic, easeInOutElastic
 }
 
@@ -234,7 +234,7 @@ public class LTDescr
     internal Action<object> onCompleteObject;
     internal object onCompleteParam;
     internal GameObject target;
-    internal bool hasTarget, removed, targetDead, destroyOnComplete, ignoreTimeScale;
+    internal bool hasTarget, removed, targetDead, destroyOnComplete;
     internal float time;
     internal Action init;
     internal Action<float> apply;
@@ -252,7 +252,7 @@ public class LTDescr
     public LTDescr setOnCompleteParam(object onCompleteParam) { this.onCompleteParam = onCompleteParam; return this; }
     public LTDescr setDestroyOnComplete(bool doesDestroy) { destroyOnComplete = doesDestroy; return this; }
     // The engine stand-in has no time scale, so scaled and unscaled time are the same.
-    public LTDescr setIgnoreTimeScale(bool useUnScaledTime) { ignoreTimeScale = useUnScaledTime; return this; }
+    public LTDescr setIgnoreTimeScale(bool useUnScaledTime) { return this; }
 
     // Moves the tween on by dt seconds; true when it has run its last leg (or its target is gone).
     internal bool Advance(float dt)

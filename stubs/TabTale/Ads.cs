@@ -6,18 +6,12 @@ namespace TabTale
 {
     public enum GameElementType { State }
 
+    // Callers read only the key back.
     public class GameElementData
     {
-        public GameElementType type { get; set; }
-        public string key { get; set; }
-        public int count { get; set; }
+        public string key { get; private set; }
 
-        public GameElementData(GameElementType type, string key, int count = 0)
-        {
-            this.type = type;
-            this.key = key;
-            this.count = count;
-        }
+        public GameElementData(GameElementType type, string key, int count = 0) { this.key = key; }
     }
 
     public class RequestRewardedAdsSignal : Signal<GameElementData> { }

@@ -10,21 +10,19 @@ namespace TabTale
 
     public interface IModalHandle
     {
-        GameObject Parent { get; set; }
+        GameObject Parent { get; }
         event Action<IModalHandle> CloseCompleteEvent;
     }
 
     public class AppModalHandle : IModalHandle
     {
         public string PrefabPath { get; private set; }
-        public IModalMaskType MaskType { get; private set; }
         public GameObject Parent { get; set; }
         public event Action<IModalHandle> CloseCompleteEvent;
 
         public AppModalHandle(string prefabPath, IModalMaskType maskType = IModalMaskType.Masked)
         {
             PrefabPath = prefabPath;
-            MaskType = maskType;
         }
 
         internal void RaiseClosed()

@@ -10,8 +10,6 @@ namespace TabTale
     public interface IStateData
     {
         string GetStateName();
-        string ToLogString();
-        IStateData Clone();
     }
 
     // Loads {persistentDataPath}/{GetStateName()}.json at construction (a new T when missing or unreadable); Save() writes it back.
@@ -19,18 +17,15 @@ namespace TabTale
     {
         protected T _data;
 
-        protected StateModel() { Load(); }
-
         public T Data { get { return _data; } }
 
-        public string FilePath
+        string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, (_data ?? new T()).GetStateName() + ".json"); }
         }
 
-        public void Load()
+        protected StateModel()
         {
-            _data = null;
             string path = FilePath;
             try
             {
@@ -43,7 +38,7 @@ namespace TabTale
             if (_data == null) _data = new T();
         }
 
-        public virtual void Save()
+        public void Save()
         {
             string path = FilePath;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -56,18 +51,14 @@ namespace TabTale
         public Dictionary<string, int> items = new Dictionary<string, int>();
 
         public string GetStateName() { return "InventoryState"; }
-        public string ToLogString() { return "InventoryState: " + items.Count + " items"; }
-        public IStateData Clone() { return new InventoryData { items = new Dictionary<string, int>(items) }; }
     }
 
     public class InventoryStateModel : StateModel<InventoryData>
     {
-        public bool HasItem(string itemId) { return GetQuantity(itemId) > 0; }
-
-        public int GetQuantity(string itemId)
+        public bool HasItem(string itemId)
         {
             int q;
-            return itemId != null && _data.items.TryGetValue(itemId, out q) ? q : 0;
+            return itemId != null && _data.items.TryGetValue(itemId, out q) && q > 0;
         }
 
         public void SetQuantity(string itemId, int quantity)

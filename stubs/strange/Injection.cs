@@ -5,21 +5,17 @@ using System.Reflection;
 using UnityEngine;
 
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
-public class InjectAttribute : Attribute
-{
-    public InjectAttribute() { }
-}
+public class InjectAttribute : Attribute { }
 
 namespace strange.extensions.injector.impl
 {
     public class InjectionBinding
     {
-        internal readonly Type key;
         internal Type concrete;
         internal object value;
         internal bool singleton, hasValue, valueInjected;
 
-        internal InjectionBinding(Type key) { this.key = key; concrete = key; }
+        internal InjectionBinding(Type key) { concrete = key; }
 
         public InjectionBinding To<U>() { concrete = typeof(U); return this; }
         public InjectionBinding ToSingleton() { singleton = true; return this; }

@@ -67,7 +67,6 @@ namespace strange.extensions.signal.impl
     {
         public Signal() { types = new[] { typeof(T), typeof(U) }; }
         public void AddListener(Action<T, U> callback) { Add(callback); }
-        public void AddOnce(Action<T, U> callback) { base.AddOnce(callback); }
         public void RemoveListener(Action<T, U> callback) { Remove(callback); }
         public void Dispatch(T type1, U type2) { Invoke(d => ((Action<T, U>)d)(type1, type2), new object[] { type1, type2 }); }
     }
@@ -76,7 +75,6 @@ namespace strange.extensions.signal.impl
     {
         public Signal() { types = new[] { typeof(T), typeof(U), typeof(V) }; }
         public void AddListener(Action<T, U, V> callback) { Add(callback); }
-        public void AddOnce(Action<T, U, V> callback) { base.AddOnce(callback); }
         public void RemoveListener(Action<T, U, V> callback) { Remove(callback); }
         public void Dispatch(T type1, U type2, V type3)
         {
@@ -88,8 +86,6 @@ namespace strange.extensions.signal.impl
     {
         public Signal() { types = new[] { typeof(T), typeof(U), typeof(V), typeof(W) }; }
         public void AddListener(Action<T, U, V, W> callback) { Add(callback); }
-        public void AddOnce(Action<T, U, V, W> callback) { base.AddOnce(callback); }
-        public void RemoveListener(Action<T, U, V, W> callback) { Remove(callback); }
         public void Dispatch(T type1, U type2, V type3, W type4)
         {
             Invoke(d => ((Action<T, U, V, W>)d)(type1, type2, type3, type4), new object[] { type1, type2, type3, type4 });

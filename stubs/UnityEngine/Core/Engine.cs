@@ -382,7 +382,7 @@ namespace UnityEngine
             clone.name = srcGo.name + "(Clone)";
             var st = srcGo.m_Transform;
             clone.m_Transform.lp = place ? pos : st.position;
-            clone.m_Transform.lr = place ? QMath.Norm(rot) : st.rotation;
+            clone.m_Transform.lr = place ? Quaternion.Normalize(rot) : st.rotation;
             roots.Add(clone);
             SyncTree(clone);
             return map[original];

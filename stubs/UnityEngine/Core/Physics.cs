@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
@@ -54,12 +54,12 @@ namespace UnityEngine
             var local = orthographic
                 ? new Vector3(u * orthographicSize * Aspect, v * orthographicSize, z)
                 : new Vector3(u * TanHalf * Aspect * z, v * TanHalf * z, z);
-            return QMath.Add(transform.position, QMath.Rot(transform.rotation, local));
+            return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            var l = QMath.Rot(QMath.Inv(transform.rotation), QMath.Sub(position, transform.position));
+            var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float u, v;
             if (orthographic) { u = l.x / (orthographicSize * Aspect); v = l.y / orthographicSize; }
             else
@@ -73,7 +73,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos)
         {
             var origin = ScreenToWorldPoint(new Vector3(pos.x, pos.y, Near));
-            var dir = orthographic ? QMath.Rot(transform.rotation, new Vector3(0f, 0f, 1f)) : QMath.Sub(origin, transform.position);
+            var dir = orthographic ? transform.rotation * Vector3.forward : origin - transform.position;
             return new Ray(origin, dir);
         }
     }
@@ -81,10 +81,10 @@ namespace UnityEngine
     public struct Ray
     {
         Vector3 m_Origin, m_Direction;
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = QMath.Normalize(direction); }
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
         public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = QMath.Normalize(value); } }
-        public Vector3 GetPoint(float distance) { return QMath.Add(m_Origin, QMath.Mulf(m_Direction, distance)); }
+        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
     }
 
     public struct RaycastHit
@@ -94,7 +94,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Vector2 textureCoord { get; internal set; }
-        public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
@@ -130,7 +129,7 @@ namespace UnityEngine
             var tr = transform;
             Box(out var center, out var size);
             var o0 = tr.InverseTransformPoint(ray.origin);
-            var d0 = QMath.Sub(tr.InverseTransformPoint(QMath.Add(ray.origin, ray.direction)), o0);
+            var d0 = tr.InverseTransformPoint(ray.origin + ray.direction) - o0;
             float[] o = { o0.x, o0.y, o0.z }, d = { d0.x, d0.y, d0.z }, c = { center.x, center.y, center.z }, s = { size.x, size.y, size.z };
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
@@ -154,7 +153,7 @@ namespace UnityEngine
                 m_Collider = this,
                 point = ray.GetPoint(tmin),
                 distance = tmin,
-                normal = QMath.Normalize(QMath.Rot(tr.rotation, new Vector3(n[0], n[1], n[2]))),
+                normal = (tr.rotation * new Vector3(n[0], n[1], n[2])).normalized,
                 textureCoord = new Vector2(uv(ua), uv(va))
             };
             return true;

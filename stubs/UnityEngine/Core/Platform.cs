@@ -58,15 +58,11 @@ namespace UnityEngine
         public static string deviceModel { get { return "Linux PC"; } }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXEditor = 0, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Russian = 30, Spanish = 34,
-        ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42
-    }
+    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, Russian = 30 }
 
-    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+    public enum AndroidActivityIndicatorStyle { Small = 2 }
 
     public sealed class Handheld
     {
@@ -76,14 +72,13 @@ namespace UnityEngine
     }
 
     // The Java bridge exists only on Android; this player is Linux, so calls do nothing and answer defaults.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public void Call(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -53,7 +53,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(double radians)
@@ -62,14 +61,6 @@ namespace UnityEngine
             if (d < 0) d += 360.0;
             d += 0.0; // no negative zero
             return d >= 360.0 ? 0f : (float)d;
-        }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            axis = axis.normalized;
-            if (axis.sqrMagnitude == 0f) return identity;
-            double h = angle * Math.PI / 360.0, s = Math.Sin(h);
-            return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(h));
         }
 
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
@@ -132,15 +123,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(Dot(q, q));
             if (m < Mathf.Epsilon) return identity;
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-
-        public Quaternion normalized { get { return Normalize(this); } }
-
-        // Angle in degrees between two rotations.
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - kEpsilon ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
         }
 
         // Normalized linear blend along the shorter arc, t clamped to 0..1.

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Animation, AnimationClip, AnimationState (engine, legacy animation): clips play out in game time.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,7 +43,7 @@ namespace UnityEngine
         internal void Halt() { playing = false; baseTime = 0f; }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>(); // a clone starts with none
         AnimationClip defaultClip;
@@ -89,7 +88,5 @@ namespace UnityEngine
         }
 
         public void Stop() { foreach (var s in states.Values) s.Halt(); }
-
-        public IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         byte[] data;
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
 
         public WWW(string url)
         {

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
         [System.Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         const float DecelerationRate = 0.135f;

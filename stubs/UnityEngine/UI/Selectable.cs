@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     // those do not bubble past it to its parents.
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { None, ColorTint }
 
         [SerializeField] bool m_Interactable = true;
 
