@@ -89,7 +89,6 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		TallenorSignals.SalonChangeHairActiveSignal.AddListener(changeHairActiveHandler);
 		TallenorSignals.SalonSelectItemSignal.AddListener(SelectChangeHandler);
 		TallenorSignals.SalonChangeMaterialColorSignal.AddListener (ChangeHairColorInPanel);
-		TallenorSignals.SalonNextPrevChangeSignal.AddListener(nextPrevHandler);
 		TallenorSignals.GameGenerGiftSignal.AddListener(NextButton);
         gameData.mPopupClosedSingnal.AddListener(changeNextButton);
         nextButton.transform.localScale = Vector3.zero;
@@ -106,7 +105,6 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		TallenorSignals.SalonChangeHairActiveSignal.RemoveListener(changeHairActiveHandler);
 		TallenorSignals.GameGenerGiftSignal.RemoveListener(NextButton);
 		TallenorSignals.SalonChangeMaterialColorSignal.RemoveListener (ChangeHairColorInPanel);
-		TallenorSignals.SalonNextPrevChangeSignal.RemoveListener(nextPrevHandler);
         gameData.mPopupClosedSingnal.RemoveListener(changeNextButton);
 
     }
@@ -523,9 +521,9 @@ public class HairSalonSceneManager : GameSceneManagerBase
 
 
 	// The drier and bacteria steps have no tool: the next button of their bar completes them.
-	private void nextPrevHandler(bool isNext)
+	protected override void OnButtonClickByName(string pName)
 	{
-		if (isNext && (currStepIndex == (int)GameSalonItemId.Drier || currStepIndex == (int)GameSalonItemId.Bacteria)) {
+		if ((pName == "DrierNext" && currStepIndex == (int)GameSalonItemId.Drier) || (pName == "BacteriaNext" && currStepIndex == (int)GameSalonItemId.Bacteria)) {
 			ChangeChangeNextItem (true);
 		}
 	}

@@ -47,8 +47,8 @@ public static partial class HostTables
             shower.Trigger = Child(shower.TargetGameObject, "Trigger");
             shower.FoamParent = foam;
             // The drier and bacteria steps have no tool view: their bar holds a next button.
-            Child(manager.StepsUIs[2], "DrierNext", typeof(HairSalonNextPrevButtonView)).GetComponent<HairSalonNextPrevButtonView>().isNext = true;
-            Child(manager.StepsUIs[3], "BacteriaNext", typeof(HairSalonNextPrevButtonView)).GetComponent<HairSalonNextPrevButtonView>().isNext = true;
+            Child(manager.StepsUIs[2], "DrierNext", typeof(TallenorUIButtonView));
+            Child(manager.StepsUIs[3], "BacteriaNext", typeof(TallenorUIButtonView));
             // The colour and style grids, and the hair panel (shown at the dye step) whose two tabs switch them.
             manager.mColorGrid = Child(root, "mColorGrid");
             manager.mHairTypeGrid = Child(root, "mHairTypeGrid");

@@ -60,6 +60,8 @@ public class SalonTests
         Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Water(Clone)") != null, 3f));
         GameRun.Do("wait 3", "tap DrierNext", "wait 5", "tap BacteriaNext", "wait 6");
         Assert.Equal(4, stars.Count);
+        // The dye step opens on the colour tab.
+        Assert.True(GameObject.Find("ColorTab").GetComponent<HairSalonNextPrevButtonView>().ImgSelect.activeSelf);
 
         Pick("mColorGrid", d => d.colorIndex == 2);
         Pick("mHairTypeGrid", d => d.modelName == "hair_003");
