@@ -4,10 +4,23 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-/// <summary>The spa's tool plate: a finished treatment category gives its stars once.</summary>
+/// <summary>
+/// The spa's tool plate: it holds the selected treatment's tool (every tool again once perfume
+/// reopens it), and a finished treatment category gives its stars once.
+/// </summary>
 public class GameSpaPlateToolView : MonoBehaviour
 {
     readonly HashSet<AssetCategoryType> mScored = new HashSet<AssetCategoryType>();
+
+    void Awake() { TallenorSignals.ShowOrHideSpaPlateSignal.AddListener(ShowOrHidePlate); }
+
+    void OnDestroy() { TallenorSignals.ShowOrHideSpaPlateSignal.RemoveListener(ShowOrHidePlate); }
+
+    void ShowOrHidePlate(bool reopen, AssetCategoryType category)
+    {
+        foreach (GameSpaDragItemView tool in gameObject.GetComponentsInChildren<GameSpaDragItemView>(true))
+            tool.gameObject.SetActive(reopen || tool.targetCategoryType == category);
+    }
 
     public void StarScore(AssetCategoryType category, int score)
     {

@@ -8,6 +8,7 @@ using strange;
 /// <summary>
 /// Spa drag tool. While pressed it fills a progress bar. Perfume fills anywhere at 0.4/s. Steam
 /// fills only while its ray hits the target mesh, at 0.3/s. When full it reports the category over.
+/// The other treatments report it when let go with their ray point over the target mesh.
 /// On release a finished category is scored and play moves on.
 /// </summary>
 public class GameSpaDragItemView : GameView,IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerDownHandler, IPointerUpHandler {
@@ -85,6 +86,7 @@ public class GameSpaDragItemView : GameView,IBeginDragHandler, IDragHandler, IEn
 	private bool justOne = false;
     private bool startOperation = false;
 	bool isCategoryFinished = false;
+	bool isOverTarget = false;
 	void Update()
     {
         if (startOperation)
@@ -148,6 +150,10 @@ public class GameSpaDragItemView : GameView,IBeginDragHandler, IDragHandler, IEn
 				}
 				
 				break;
+			default:
+				RaycastHit hitTarget;
+				isOverTarget = makeupController.SpaTargetTrans.GetComponent<MeshCollider> ().Raycast (Camera.main.ScreenPointToRay (screenPoint), out hitTarget, Mathf.Infinity);
+				break;
 			}
 		}
 	}
@@ -167,6 +173,7 @@ public class GameSpaDragItemView : GameView,IBeginDragHandler, IDragHandler, IEn
         ChangeSprite(true);
         ChangeTransform(true, eventData.position);
         startOperation = true;
+        gameData.spaDropItemInUse = true;
         // Lets pointer raycasts pass through the dragged tool to objects beneath it.
         GetComponent<CanvasGroup>().blocksRaycasts = false;
 
@@ -183,6 +190,13 @@ public class GameSpaDragItemView : GameView,IBeginDragHandler, IDragHandler, IEn
 
     public void OnPointerUp(PointerEventData eventData)
 	{
+		gameData.spaDropItemInUse = false;
+		if (isOverTarget && !isCategoryFinished)
+		{
+			isCategoryFinished = true;
+			TallenorSignals.SpaCategoryOverSignal.Dispatch(targetCategoryType);
+		}
+		isOverTarget = false;
 		// The board returns only after perfume has been finished and recorded as over.
 		if (gameData.listSpaOverCategory.Contains(targetCategoryType) && isCategoryFinished && targetCategoryType == AssetCategoryType.Spa_Perfume )
 			board.SetActive (true);

@@ -28,13 +28,13 @@ public class SpaTests
         return button.GetComponent<Image>().sprite == button.GetComponent<GameSpaCategoryView>().selectSprite;
     }
 
-    // Presses a tool, carries it so its steam (100 units above the finger) is over the client's face,
-    // holds it there and lets go.
-    static void HoldOverFace(string tool, float seconds)
+    // Presses a tool, carries it so its ray point (steam: 100 units above the finger, the other tools:
+    // the finger) is over the client's face or dx beside it, holds it there and lets go.
+    static void HoldOverFace(string tool, float seconds, float above = 100f, float dx = 0f)
     {
         GameObject target = GameObject.Find(tool);
         Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position), f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
-        GameRun.Drag(target, new Vector2(s.x, s.y), new Vector2(f.x, f.y - 100f), 10, seconds);
+        GameRun.Drag(target, new Vector2(s.x, s.y), new Vector2(f.x + dx, f.y - above), 10, seconds);
     }
 
     [Fact]
@@ -66,6 +66,7 @@ public class SpaTests
         var stars = new List<int>();
         System.Action<int, int> onStars = (count, value) => stars.Add(count * 100 + value);
         TallenorSignals.GenerateStarSingal.AddListener(onStars);
+        GameRun.Do("tap Spa_Steam");
         HoldOverFace("Tool_Steam", 2f);
         Assert.DoesNotContain(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
 
@@ -81,6 +82,7 @@ public class SpaTests
     {
         EnterSpa();
         Color[] before = Face.GetPixels();
+        GameRun.Do("tap Spa_Perfume");
         HoldOverFace("Tool_Perfume", 3f);
         Assert.Contains(AssetCategoryType.Spa_Perfume, GameData.Instance.listSpaOverCategory);
         Assert.Equal(before, Face.GetPixels());
@@ -88,6 +90,36 @@ public class SpaTests
         HoldOverFace("Tool_Steam", 4f);
         Assert.False(Layer(4));
         Assert.True(Layer(2) && Layer(3));
+    }
+
+    [Fact]
+    public void EveryTreatmentAppliedInTurnBringsTheGiftTheNextButtonAndTheNextScene()
+    {
+        EnterSpa();
+        bool gift = false;
+        TallenorSignals.GameGenerGiftSignal.AddOnce(() => gift = true);
+        // The plate holds the chosen step's tool only; dropped beside the face it finishes nothing.
+        Assert.Null(GameObject.Find("Tool_Mask"));
+        HoldOverFace("Tool_Cleanser", 0f, 0f, 300f);
+        Assert.Empty(GameData.Instance.listSpaOverCategory);
+        Assert.True(Selected("Spa_Cleanser") && Layer(7));
+
+        string[] steps = { "Cleanser", "Mask", "Pimple", "Nosestrip", "Steam", "Pouch", "Concealer", "Perfume" };
+        for (int i = 0; i < steps.Length; i++)
+        {
+            Assert.False(gift);
+            if (steps[i] == "Steam") HoldOverFace("Tool_Steam", 4f);
+            else HoldOverFace("Tool_" + steps[i], steps[i] == "Perfume" ? 3f : 0f, 0f);
+            if (i + 1 < steps.Length) Assert.True(Selected("Spa_" + steps[i + 1]));
+        }
+        Assert.True(gift);
+        Assert.Contains(AssetCategoryType.Spa_PimpleSwab, GameData.Instance.listSpaOverCategory);
+        Assert.All(new[] { 2, 3, 4, 5, 6, 7 }, id => Assert.False(Layer(id)));
+        GameSpaSceneManager manager = Object.FindObjectOfType<GameSpaSceneManager>();
+        Assert.True(manager.nextButton.transform.localScale.x > 0.5f);
+
+        GameRun.Do("wait 20", "button NextScene", "wait 5");
+        Assert.Equal(manager.nextSceneId.GetSceneName(), SceneLoader.CurrentScene);
     }
 
     [Fact]
