@@ -90,6 +90,7 @@ public class GameMainController : GameView {
         instance = this;
         TallenorSignals.sceneLockMaskSignal.AddListener(onShowLockMaskEvent);
         TallenorSignals.sceneLockAutoToMiniStore.AddListener(onAutoToMiniStore);
+        gameData.mSaveAndClosePhotoSignal.AddListener(() => EnterScene(GameSceneID.Map)); // back to the map, whose feed shows the photo
 
 		gameData.AppIsNewInstalled = gameRecord.AppIsNewInstalled;
         // A negative saved index means no character was recorded yet, so the current default is

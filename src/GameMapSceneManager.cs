@@ -253,6 +253,7 @@ public class GameMapSceneManager : GameSceneManagerBase
         LeanTween.moveX(mapBuildingParent.gameObject, recordPos.x + leftDis, 2.5f).setEase(LeanTweenType.easeOutQuad);
         yield return new WaitForSeconds(2.5f);
         mainController.SetTouchEnable(true);
+        if (gameData.mNeedShowStagram) ShowPhone(); // a photo just saved: the feed opens on it
         if (mainController.IsRankUp())
         {
             ShowRankPrefabs();

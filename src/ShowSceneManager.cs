@@ -15,8 +15,6 @@ using UnityEngine;
 public class ShowSceneManager : GameSceneManagerBase
 {
     const float MoveSeconds = 4f; // each placed move dances this long
-    [Inject]
-    public StagramStateModel stagramModel { get; set; }
     public Transform[] slots;
     public CrewRandomWarmUpAnim[] crew;
     bool paused, overMap;
@@ -92,7 +90,7 @@ public class ShowSceneManager : GameSceneManagerBase
             record.animOrderIndex = gameData.designDanceDataArray.Where(i => i >= 0).ToList();
             gameData.showEffectUISingal.Dispatch();
         }
-        var recorded = replay ? new Queue<string>(record.danceEffectData) : new Queue<string>();
+        var recorded = new Queue<string>(replay ? record.danceEffectData.OrderBy(e => int.Parse(e.Split(',')[0])) : Enumerable.Empty<string>());
         gameData.isPlayingRecord = replay;
         gameData.canPlayDanceEffect = true;
         float time = 0f;
@@ -123,12 +121,15 @@ public class ShowSceneManager : GameSceneManagerBase
         record.showTimesIndex = recordStateModel.ShowCompleteTimes;
         record.saveTime = CommonKit.RecordCurTime();
         record.sceneModels = GetComponentsInChildren<DesignStageModelView>().Select(v => v.targetModelObj.name).ToList();
+        // The preview: the stage at the final score, saved the way the game saves its photos.
+        record.preViewTexturePath = string.Format("shot_{0}.png", record.saveTime);
+        System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + record.preViewTexturePath, CommonKit.GetScreenShot(4f / 3f, Camera.main).EncodeToPNG());
         string json = JsonMapper.ToJson(record);
         recordStateModel.ShowRecordList = new List<string>(recordStateModel.ShowRecordList) { json };
         recordStateModel.ShowVideoTotalNum++;
         recordStateModel.ShowCompleteTimes++;
         gameData.showSceneComplete = true;
-        stagramModel.AddItem(new StagramItemData(record.preViewTexturePath, 0, record.saveTime, true) { viedoData = json });
+        mainController.SaveVideoStagramMessage(record.preViewTexturePath, json);
         mainController.ShowPopup("ShowVideoRecordPopup", IModalMaskType.Masked);
     }
 }

@@ -53,6 +53,7 @@ public static partial class HostTables
         gift.GetComponent<MobileGiftPanelManager>().star = Stars(gift);
         GameHost.Set(phone, "GiftPanel", gift);
         GameHost.Set(phone, "stagramItemPrefab", Resources.Load<GameObject>("StagramMessageItem"));
+        GameHost.Set(phone, "stagramSpericalItem", Resources.Load<GameObject>("StagramMessageItem")); // a show's post: its film frame is art
         GameHost.Set(phone, "closeButton", Button(root, "Close").gameObject);
         GameHost.Set(phone, "takePhotoButton", Button(root, "Enter_Photo").gameObject);
         GameHost.Set(phone, "getStarEffect", Child(root, "StarEffect", typeof(GameFinishedStarView)).GetComponent<GameFinishedStarView>());

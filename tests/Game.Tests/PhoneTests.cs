@@ -20,19 +20,22 @@ public class PhoneTests
     {
         string data = GameRun.BootToMap();
         GameMainController.Instance.SaveImageByTexture(new Texture2D(4, 3));
+        GameMainController.Instance.SaveVideoStagramMessage(Feed.GetItems()[0].imageUrl, "{}"); // a show's post
         GameMainController.Instance.SaveImageByTexture(new Texture2D(4, 3));
         string first = Feed.GetItems()[0].imageUrl;
         OpenPhone();
         Assert.NotNull(GameObject.Find("Panel_mobile(Clone)/itemGird/0"));
+        Assert.NotNull(GameObject.Find("Panel_mobile(Clone)/itemGird/2"));
 
         GameRun.Do("tap Panel_mobile(Clone)/itemGird/1/Bottom/Deleted_Item", "tap Panel_mobile(Clone)/SecondSurePanel/No", "wait 1");
-        Assert.Equal(2, Feed.ItemsCount());
+        Assert.Equal(3, Feed.ItemsCount());
         GameRun.Do("tap Panel_mobile(Clone)/itemGird/1/Bottom/Deleted_Item", "tap Panel_mobile(Clone)/SecondSurePanel/Yes", "wait 1");
-        Assert.Equal(1, Feed.ItemsCount());
+        Assert.Equal(2, Feed.ItemsCount());
+        Assert.DoesNotContain(Feed.GetItems(), item => item.IsVideoStagram);
         GameRun.Do("quit");
 
         GameRun.Boot(data);
-        Assert.Equal(1, Feed.ItemsCount());
+        Assert.Equal(2, Feed.ItemsCount());
         Assert.Equal(first, Feed.GetItems()[0].imageUrl);
     }
 
@@ -62,6 +65,11 @@ public class PhoneTests
         // The save ends with SaveImageOverSignal, which closes the photo popup.
         Assert.Null(GameObject.Find("Photo/StagramPhoto"));
         Assert.True(GameData.Instance.mNeedShowStagram);
+        // Then back to the map, where the feed opens on the photo.
+        GameRun.Do("wait 6");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        Assert.NotNull(GameObject.Find("Panel_mobile(Clone)/itemGird/0"));
+        Assert.False(GameData.Instance.mNeedShowStagram);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using UnityEngine;
@@ -90,10 +91,15 @@ public class RankTests
     {
         OpenLeaderboard();
         string name = Row(3).mPlayerName.text;
-        RecordVideoData rival = Rivals().First(v => v.showName == name);
-        int effects = 0;
+        var rivals = Rivals().ToList();
+        int at = rivals.FindIndex(v => v.showName == name);
+        RecordVideoData rival = rivals[at];
+        // Rivals' effects are made in random time order: one listed after a later one plays at its own time.
+        rival.danceEffectData = new List<string> { "40,Light_Effect_1", "6,Particle_stage_star_01" };
+        Record.RankVideoList[at] = JsonMapper.ToJson(rival);
+        var firedAt = new Dictionary<string, int>();
         string back = null;
-        GameData.Instance.curDanceItemSelectSignal.AddListener((step, effect) => effects += step == DanceStep.PlayDance ? 1 : 0);
+        GameData.Instance.curDanceItemSelectSignal.AddListener((step, effect) => { if (step == DanceStep.PlayDance) firedAt[effect] = GameData.Instance.curTimeIndex; });
         TallenorSignals.GameCommonNameButtonSignal.AddListener(n => back = n);
         GameRun.Do("tap RankLine3", "wait 1");
         Assert.Equal("Map", SceneLoader.CurrentScene);
@@ -101,7 +107,9 @@ public class RankTests
         Assert.True(GameData.Instance.isPlayingRecord);
         Assert.Equal(name, GameData.Instance.curRecordVideoData.showName);
         EngineLoop.RunUntil(() => back == "VideoBack", 30f);
-        Assert.Equal(rival.danceEffectData.Count, effects);
+        Assert.Equal(2, firedAt.Count);
+        Assert.InRange(firedAt["Particle_stage_star_01"], 6, 8); // a frame is two time steps
+        Assert.InRange(firedAt["Light_Effect_1"], 40, 42);
         GameRun.Do("wait 0.5");
         Assert.Null(GameObject.Find("Show"));
         Assert.NotNull(Popup);

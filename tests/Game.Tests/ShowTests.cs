@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using LitJson;
 using strange.extensions.context.impl;
@@ -46,6 +47,8 @@ public class ShowTests
         Assert.Equal(40, saved.likesNum); // the star counts once; a second pick while it plays is ignored
         var feed = MVCSContext.firstContext.injectionBinder.GetInstance<StagramStateModel>();
         Assert.True(feed.GetItems().Last().IsVideoStagram);
+        Assert.Equal(saved.preViewTexturePath, feed.GetItems().Last().imageUrl); // the stage's picture
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, saved.preViewTexturePath)));
         Assert.NotNull(GameObject.Find("ShowVideoRecordPopup(Clone)"));
         GameRun.Do("wait 4", "button BackHome");
         EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
