@@ -7,6 +7,14 @@ public static partial class HostTables
     {
         // The rate-us popup: its view takes the RateUs_Close/Later/RateNow buttons.
         Prefab("Commons/RateUsPrefab", typeof(RateusPopView));
+        // The cover page's age gate: the age field and its OK button.
+        Resources.Prefabs["GameAgeGatePopup"] = root =>
+        {
+            var input = Child(root, "AgeInput", typeof(Text), typeof(InputField));
+            input.GetComponent<InputField>().textComponent = input.GetComponent<Text>();
+            root.AddComponent<GameAgeGatePopupView>().ageInput = input.GetComponent<InputField>();
+            Child(root, "AgeGateOk", typeof(TallenorUIButtonView));
+        };
         // The alert: title, message and two buttons, each label on its button (the adjuster moves
         // the buttons); the buttons send their names, "ShowAlertViewOne" being OK.
         Resources.Prefabs["Commons/ShowAlertViewUIPrefab"] = root =>

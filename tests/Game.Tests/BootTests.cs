@@ -7,13 +7,19 @@ public class BootTests
     public void BootOpensTheCoverPageWithItsAgeGateAndRestoresTheSavedPlayerAfterARestart()
     {
         string data = GameRun.Boot();
+        // The age gate stays open on an empty or non-number age and records a whole one.
+        GameRun.Do("tap AgeGateOk", "type 8x", "tap AgeGateOk");
         Assert.NotNull(GameObject.Find("GameAgeGatePopup(Clone)"));
+        Assert.False(GameRun.Record.HasKey(GameMainController.Instance.AgeGatePopupKey));
+        GameRun.Do("type 30", "tap AgeGateOk");
+        Assert.Null(GameObject.Find("GameAgeGatePopup(Clone)"));
+        Assert.False(GameMainController.Instance.ProcessingAgeGate);
+        Assert.Equal(30, GameRun.Record.GetInt(GameMainController.Instance.AgeGateAgeKey));
         GameRun.Do("button CoverPage_Start", "wait 3");
         Assert.Equal("Map", SceneLoader.CurrentScene);
         Assert.True(GameData.Instance.AppIsNewInstalled);
         int sessions = GameRun.Record.totalSessionNum;
         GameRun.Record.SetData(GameData.Instance.characterNameKey, "Zoe");
-        GameRun.Record.SetData(GameMainController.Instance.AgeGatePopupKey, true);
         GameRun.Do("quit");
 
         GameRun.Boot(data);
