@@ -1,3 +1,4 @@
+using TabTale;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,6 +16,13 @@ public static partial class HostTables
             root.AddComponent<GameAgeGatePopupView>().ageInput = input.GetComponent<InputField>();
             Child(root, "AgeGateOk", typeof(TallenorUIButtonView));
         };
+        // The stores: a close button, and the back key closes the top store.
+        foreach (string store in new[] { "UIPrefabs/MiniStorePrefab", "NormalStorePrefab" })
+            Resources.Prefabs[store] = root =>
+            {
+                root.AddComponent<ModalBackClose>();
+                Child(root, "StoreClose", typeof(ModalButtonClose));
+            };
         // The alert: title, message and two buttons, each label on its button (the adjuster moves
         // the buttons); the buttons send their names, "ShowAlertViewOne" being OK.
         Resources.Prefabs["Commons/ShowAlertViewUIPrefab"] = root =>
@@ -25,5 +33,31 @@ public static partial class HostTables
             alert.buttonOne = Child(Child(root, "ShowAlertViewOne", typeof(TallenorUIButtonView)), "Text", typeof(Text)).GetComponent<Text>();
             alert.buttonTwo = Child(Child(root, "ShowAlertViewTwo", typeof(TallenorUIButtonView)), "Text", typeof(Text)).GetComponent<Text>();
         };
+    }
+}
+
+/// <summary>The back key closes the popup while it is open (the missing prefab's back-button listener).</summary>
+public class ModalBackClose : GameView, IBackButtonListener
+{
+    [Inject]
+    public IBackButtonService backButtonService { get; set; }
+
+    protected override void OnRegister()
+    {
+        base.OnRegister();
+        backButtonService.AddListener(this);
+    }
+
+    protected override void OnUnRegister()
+    {
+        backButtonService.RemoveListener(this);
+        base.OnUnRegister();
+    }
+
+    public bool HandleBackButtonPress()
+    {
+        backButtonService.RemoveListener(this);
+        GetComponent<AppModalView>().Close();
+        return true;
     }
 }

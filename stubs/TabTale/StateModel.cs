@@ -1,4 +1,4 @@
-// Stand-in for the maker's state persistence (TabTale.IStateData, StateModel, InventoryStateModel): JSON files in the data folder.
+// Stand-in for the maker's state persistence (TabTale.IStateData, StateModel, InventoryStateModel): JSON files in the data folder; the inventory stays in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,25 +46,20 @@ namespace TabTale
         }
     }
 
-    public class InventoryData : IStateData
+    // The purchased items, in memory only: only billing (and a test's own call) makes a product owned, never a file.
+    public class InventoryStateModel
     {
-        public Dictionary<string, int> items = new Dictionary<string, int>();
+        readonly Dictionary<string, int> items = new Dictionary<string, int>();
 
-        public string GetStateName() { return "InventoryState"; }
-    }
-
-    public class InventoryStateModel : StateModel<InventoryData>
-    {
         public bool HasItem(string itemId)
         {
             int q;
-            return itemId != null && _data.items.TryGetValue(itemId, out q) && q > 0;
+            return itemId != null && items.TryGetValue(itemId, out q) && q > 0;
         }
 
         public void SetQuantity(string itemId, int quantity)
         {
-            _data.items[itemId] = quantity;
-            Save();
+            items[itemId] = quantity;
         }
     }
 }

@@ -61,9 +61,7 @@ public class DressupTests
         GameRun.Do("tap leotards_004"); // index 3: AllItems
         Assert.True(StoreOpen);
         Assert.Equal("leotards_001", Worn(AssetCategoryType.Dressup_Leotards));
-        Object.FindObjectOfType<AppModalView>().Close();
-        EngineLoop.Run(0.5f);
-        GameRun.Do("tap leotards_007"); // index 6: also rank league 4, a new player is in league 5
+        GameRun.Do("tap StoreClose", "tap leotards_007"); // index 6: also rank league 4, a new player is in league 5
         Assert.False(StoreOpen);
         Assert.True(GameObject.Find("leotards_007").transform.Find("rankLockUI").gameObject.activeSelf);
         GameRun.Do("tap leotards_003", "tap leotards_003"); // index 2: a watched video opens it

@@ -33,13 +33,25 @@ public class GlobalTests
     }
 
     [Fact]
-    public void EnteringALockedSceneShowsItsLockAndTheMiniStore()
+    public void EnteringALockedSceneShowsItsLockAndTheMiniStoreEvenWithAnEditedInventoryFile()
     {
-        ToMap();
-        GameRun.Do("button Map_Spa", "wait 4");
+        string data = GameRun.NewDataDir();
+        File.WriteAllText(Path.Combine(data, "InventoryState.json"),
+            "{\"items\":{\"com.example.dressup.spa\":1,\"com.example.dressup.fullversion\":1}}");
+        GameRun.BootToMap(data);
+        GameRun.Do("wait 3", "button Map_Spa", "wait 4");
         Assert.Equal("Spa", SceneLoader.CurrentScene);
         Assert.True(Open("SceneLockMaskPerfab"));
         Assert.True(Open("MiniStorePrefab"));
+        Assert.True(Main.GetSceneIsLocked(GameSceneID.Clinic));
+        Assert.True(Main.GetSceneIsLocked(GameSceneID.CoverShoot));
+        // The store closes; the lock mask stays until the player leaves the scene.
+        GameRun.Do("tap StoreClose");
+        Assert.False(Open("MiniStorePrefab"));
+        Assert.True(Open("SceneLockMaskPerfab"));
+        GameRun.Do("button BackHome", "wait 4");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        Assert.False(Open("SceneLockMaskPerfab"));
     }
 
     static readonly GameProductId[] Products = (GameProductId[])Enum.GetValues(typeof(GameProductId));
@@ -226,6 +238,13 @@ public class GlobalTests
         Assert.False(Open("MiniStorePrefab"));
         Get<GameShowMiniStoreSignal>().Dispatch(false);
         Assert.True(Open("MiniStorePrefab"));
+        // The back key closes the top store, not the map.
+        GameRun.Do("key Escape");
+        Assert.False(Open("MiniStorePrefab"));
+        Assert.True(Open("NormalStorePrefab"));
+        GameRun.Do("key Escape");
+        Assert.False(Open("NormalStorePrefab"));
+        Assert.Equal("Map", SceneLoader.CurrentScene);
 
         GameRun.Enter(GameSceneID.Dress);
         Assert.False(Open("MiniStorePrefab"));
