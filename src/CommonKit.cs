@@ -1,11 +1,13 @@
-// Small helpers of the game: screenshots, time stamps, UI children, and the extension methods the
-// scripts call on Transform, string, float and LitJson's JsonData.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using LitJson;
 using UnityEngine;
 
+/// <summary>
+/// Small helpers of the game: screenshots, time stamps, UI children, and the extension methods the
+/// scripts call on Transform, string, float and LitJson's JsonData.
+/// </summary>
 public static class CommonKit
 {
     const string TimeFormat = "yyyyMMddHHmmssfff";

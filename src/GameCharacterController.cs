@@ -183,21 +183,14 @@ public class GameCharacterController : MonoBehaviour
     }
 }
 
-/// <summary>Face design values (DesignFaceStep -> chosen index) kept on the character.</summary>
+/// <summary>
+/// Shapes the character's face for a design step (DesignFaceStep -> chosen index). The shapes are
+/// morphs of the face mesh, which is missing art here, so a value set shows nothing.
+/// </summary>
 public class GameMorphController : MonoBehaviour
 {
-    readonly Dictionary<DesignFaceStep, int> mValues = new Dictionary<DesignFaceStep, int>();
-
     public void SetMorphValue(DesignFaceStep step, int value)
     {
-        mValues[step] = value;
-    }
-
-    // Host/test hook: the value last set for a step.
-    public int GetMorphValue(DesignFaceStep step)
-    {
-        int v;
-        return mValues.TryGetValue(step, out v) ? v : 0;
     }
 }
 

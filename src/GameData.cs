@@ -1,11 +1,13 @@
-// The game's session state: current scene and selections, per-scene counters and lists, the
-// shared game signals, and the rules over GameTables (characters, face design, RV unlocks,
-// products, salon, spa, gym, dance slots, rank tables).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using strange.extensions.signal.impl;
 
+/// <summary>
+/// The game's session state: current scene and selections, per-scene counters and lists, the
+/// shared game signals, and the rules over GameTables (characters, face design, RV unlocks,
+/// products, salon, spa, gym, dance slots, rank tables).
+/// </summary>
 public class GameData
 {
     public enum DRAGTYPE { beginDrag, drag, endDrag }

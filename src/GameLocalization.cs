@@ -1,7 +1,9 @@
-// The game's texts by key. Only English is written; every language reads it, and a missing key
-// reads as the key itself.
 using System.Collections.Generic;
 
+/// <summary>
+/// The game's texts by key. Only English is written; every language reads it, and a missing key
+/// reads as the key itself.
+/// </summary>
 public static class GameLocalization
 {
     public static string language { get; set; } = "language_en";

@@ -1,9 +1,11 @@
-// The saved player record (TabTale.GameRecordData, state "GameRecordState"): stars, fans, rank,
-// shows, characters, achievements and a key/value store. Every change is saved at once.
 using System;
 using System.Collections.Generic;
 using TabTale;
 
+/// <summary>
+/// The saved player record (TabTale.GameRecordData, state "GameRecordState"): stars, fans, rank,
+/// shows, characters, achievements and a key/value store. Every change is saved at once.
+/// </summary>
 public class GameRecordStateModel : StateModel<GameRecordData>
 {
     const string CurrentVersion = "1.0.0";

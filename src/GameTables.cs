@@ -1,9 +1,11 @@
-// The game's data in its plainest form: scene categories, asset items, salon, rank, products, spa,
-// gym and voice tables. Art is referenced by path only.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+/// <summary>
+/// The game's data in its plainest form: scene categories, asset items, salon, rank, products, spa,
+/// gym and voice tables. Art is referenced by path only.
+/// </summary>
 public static class GameTables
 {
     // ---- UI categories of each scene (TallenorUICategoryData); names follow AssetCategoryType.

@@ -1,4 +1,3 @@
-// The phone feed: saved posts (photo file names under persistentDataPath, likes, time), newest last.
 using System.Collections.Generic;
 using TabTale;
 using UnityEngine;
@@ -31,6 +30,7 @@ public class StagramStateData : IStateData
     public IStateData Clone() { return new StagramStateData { items = new List<StagramItemData>(items) }; }
 }
 
+/// <summary>The phone feed: saved posts (photo file names under persistentDataPath, likes, time), newest last.</summary>
 public class StagramStateModel : StateModel<StagramStateData>
 {
     /// <summary>The live list: ids used by the feed are indices into it.</summary>

@@ -1,5 +1,3 @@
-// The game's asset model: item holders from the data table, the per-use asset data views pass
-// around, character records, salon and rank rows, make-up step settings.
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -118,6 +116,7 @@ public class TallenorCharacterRecordData
     }
 }
 
+/// <summary>A row of the hair salon: a style or a colour, with its icon, model and lock.</summary>
 public class SalonItemData
 {
     public SalonItemType type { get; set; }
@@ -129,6 +128,7 @@ public class SalonItemData
     public bool Islock { get; set; }
 }
 
+/// <summary>A row of the leaderboard: a player, the shows and fans, and the recorded show it plays.</summary>
 public class RankList
 {
     public string playerName { get; set; }

@@ -1,8 +1,8 @@
-// The game's global signals: one shared instance each, used by views, scene managers and commands.
 using System.Reflection;
 using UnityEngine;
 using strange.extensions.signal.impl;
 
+/// <summary>The game's global signals: one shared instance each, used by views, scene managers and commands.</summary>
 public static class TallenorSignals
 {
     // A reset of the engine destroys every listener's object, so the listeners go too.

@@ -7,7 +7,6 @@ public static partial class HostTables
     static void RegisterRewards()
     {
         Resources.Prefabs["Gift"] = root => Gift(root, false);
-        Resources.Prefabs["GiftDance"] = root => Gift(root, true);
         Resources.Prefabs["Panel_mobile"] = Phone;
         Resources.Prefabs["StagramMessageItem"] = root =>
         {

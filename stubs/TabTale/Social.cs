@@ -1,4 +1,4 @@
-// Stand-in for the publishing SDK's social service (TabTale.ISocialService, leaderboard/achievement signals and config models): never signed in; progress and scores are kept and printed.
+// Stand-in for the publishing SDK's social service (TabTale.ISocialService, leaderboard/achievement signals and config models): never signed in; progress is kept, progress and scores are printed.
 using System;
 using System.Collections.Generic;
 using strange.extensions.signal.impl;
@@ -22,7 +22,6 @@ namespace TabTale
     public class SocialService : ISocialService
     {
         public readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
-        public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 
         public bool IsAuthenticated { get { return false; } }
         public event Action<bool> onAuthenticateEvent;
@@ -43,7 +42,6 @@ namespace TabTale
 
         public void SetPlayerScore(string leaderboardId, long score)
         {
-            Scores[leaderboardId] = score;
             Debug.Log("Social: leaderboard " + leaderboardId + " score " + score);
         }
     }

@@ -17,8 +17,6 @@ namespace TabTale
     {
         protected T _data;
 
-        public T Data { get { return _data; } }
-
         string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, (_data ?? new T()).GetStateName() + ".json"); }

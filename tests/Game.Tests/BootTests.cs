@@ -30,7 +30,7 @@ public class BootTests
         GameRun.BootToMap();
         GameMainController.Instance.EnterScene(GameSceneID.Dress);
         GameMainController.Instance.EnterScene(GameSceneID.Restaurant);
-        EngineLoop.RunUntil(() => GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Dressup", SceneLoader.CurrentScene);
         Assert.Equal(GameSceneID.Map, GameData.Instance.lastSceneId);
     }

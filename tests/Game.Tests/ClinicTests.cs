@@ -22,7 +22,7 @@ public class ClinicTests
     static void Leave(string button, string scene)
     {
         GameRun.Do("button " + button);
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == scene && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == scene && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(scene, SceneLoader.CurrentScene);
     }
 

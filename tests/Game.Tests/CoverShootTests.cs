@@ -51,7 +51,7 @@ public class CoverShootTests
         string chosen = GameCoverShootSceneManager.Instance.GetPhotoPath(CoverPhotoID.CS_Cover_01);
         GameRun.Do("tap ResultCover_01", "tap CS_Result_OK", "wait 1", "tap CS_Result_Save");
         // The save itself (SaveImageSignal -> phone feed -> SaveImageOverSignal) is the phone's.
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
         Assert.Equal(posts + 1, feed.ItemsCount());
         Assert.All(Shots, f => Assert.Equal(chosen, f)); // the other two went with the scene

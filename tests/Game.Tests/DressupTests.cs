@@ -99,7 +99,7 @@ public class DressupTests
         Assert.True(z < 27.9f && z > 13.65f);
         // Idle, the model waves after 3 to 5 s.
         float t0 = Time.time;
-        Assert.True(EngineLoop.RunUntil(() => Character.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Wave"), 5.5f));
+        Assert.True(GameRun.RunUntil(() => Character.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Wave"), 5.5f));
         EngineLoop.Run(9f - (Time.time - t0));
         Assert.Equal(z, cam.localPosition.z, 2);
         EngineLoop.Run(2f);
@@ -122,7 +122,7 @@ public class DressupTests
         Assert.True(Manager.bubble.activeSelf);
         Assert.Equal(GameSceneID.Show, Manager.nextSceneId);
         GameRun.Do("button BubbleButton");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Show", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Show", 10f);
         Assert.Equal("Show", SceneLoader.CurrentScene);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using TabTale;
 using strange.extensions.context.impl;
 using UnityEngine;
@@ -36,7 +37,7 @@ public static class GameRun
     {
         dataDir = Boot(dataDir, bought);
         Do("button CoverPage_Start");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
         return dataDir;
     }
@@ -46,10 +47,27 @@ public static class GameRun
         foreach (string c in commands) GameHost.Execute(c);
     }
 
+    /// <summary>Runs frames until the condition holds or the time is up; whether it held.</summary>
+    public static bool RunUntil(Func<bool> cond, float maxSeconds)
+    {
+        for (float t = 0f; !cond(); t += EngineLoop.FixedStep)
+        {
+            if (t >= maxSeconds) return false;
+            EngineLoop.Step();
+        }
+        return true;
+    }
+
+    /// <summary>Reseeds the engine stand-in's random numbers, so that a chance in the game comes out the same each run.</summary>
+    public static void Seed(int seed)
+    {
+        typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(seed));
+    }
+
     public static void Enter(GameSceneID id)
     {
         GameMainController.Instance.EnterScene(id);
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(id.GetSceneName(), SceneLoader.CurrentScene);
     }
 

@@ -261,7 +261,7 @@ public class GlobalTests
         bool? granted = null;
         Action request = () => GamePluginManager.Instance.StartCoroutine(GamePluginManager.Instance.RequestPremission(
             GamePluginManager.PERMISSION_READ_EXTERNAL_STORAGE, "Why", ok => granted = ok));
-        UnityEngine.Random.InitState(2);
+        GameRun.Seed(2);
         request();
         GameRun.Do("wait 2");
         Assert.False(granted);

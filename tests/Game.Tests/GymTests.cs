@@ -62,7 +62,7 @@ public class GymTests
             Assert.Equal(Data.ScoreNum.ToString(), Label("Score_num"));
 
             PlayButtons(() => gold.Count == 34, 90f);
-            Assert.True(EngineLoop.RunUntil(() => GameObject.Find("GYMResultPanel(Clone)") != null, 30f));
+            Assert.True(GameRun.RunUntil(() => GameObject.Find("GYMResultPanel(Clone)") != null, 30f));
             EngineLoop.Run(0.2f);
             TallenorSignals.GymGenerateStarSignal.RemoveListener(onGold);
             Assert.Null(GameObject.Find("hula_hoop") ?? GameObject.Find("bike") ?? GameObject.Find("dumbbell"));
@@ -88,11 +88,11 @@ public class GymTests
         Action onMiss = () => misses++;
         TallenorSignals.GymMissSignal.AddListener(onMiss);
         PlayButtons(() => Data.CombooNum == 1, 8f);
-        EngineLoop.RunUntil(() => misses == 3, 8f);
+        GameRun.RunUntil(() => misses == 3, 8f);
         Assert.Equal(0, Data.CombooNum);
-        EngineLoop.RunUntil(() => !Data.isCanCreateGymBtn, 2f);
+        GameRun.RunUntil(() => !Data.isCanCreateGymBtn, 2f);
         Assert.False(Data.isCanCreateGymBtn); // the rope stops for the fail
-        Assert.True(EngineLoop.RunUntil(() => Data.isCanCreateGymBtn, 4f));
+        Assert.True(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 4f));
         TallenorSignals.GymMissSignal.RemoveListener(onMiss);
         Assert.True(GameObject.Find("rope").activeSelf);
     }

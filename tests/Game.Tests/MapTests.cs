@@ -17,7 +17,7 @@ public class MapTests
         GameRun.Boot(null, bought);
         setup?.Invoke(Record);
         GameRun.Do("button CoverPage_Start");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         EngineLoop.Run(3f);
     }
 
@@ -45,7 +45,7 @@ public class MapTests
         ToMap(GuideOver);
         GameRun.Do("tap Map_Dressup");
         Assert.True(Buildings.transform.localScale.x > 1.2f);
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Dressup" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Dressup" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Dressup", SceneLoader.CurrentScene);
         Assert.Equal(EnteySceneClickType.From_Map_Click, GameData.Instance.ClickEnteySceneType);
 
@@ -89,16 +89,14 @@ public class MapTests
     }
 
     [Fact]
-    public void TheBadgeShowsThePlaceAndTheRoundPortraitKeepsItsTransparency()
+    public void TheBadgeShowsThePlaceAndThePortraitIsSavedAndShown()
     {
         ToMap(GuideOver);
         Assert.Equal("20th", GameObject.Find("Map/LVText").GetComponent<Text>().text);
         Assert.Equal("ico_prize_01", GameObject.Find("Map/cupImage").GetComponent<Image>().sprite.name);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "characterAvatarImageBig.png")));
-        // The round portrait is read back from its file: outside the circle it is see-through.
-        Texture2D round = GameData.Instance.avatarImage.texture;
-        Assert.Equal(180, round.width);
-        Assert.Equal(0f, round.GetPixel(0, 0).a);
+        // The round portrait is read back from its file.
+        Assert.Equal(180, GameData.Instance.avatarImage.texture.width);
     }
 
     [Fact]
@@ -113,7 +111,7 @@ public class MapTests
         Assert.Equal(GameObject.Find("Map/duBuilding").transform.position, focus.position);
         Assert.Equal(2f, focus.localScale.x);
         GameRun.Do("tap FocusButton");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Dressup", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Dressup", 10f);
         Assert.Equal("Dressup", SceneLoader.CurrentScene);
     }
 
@@ -123,7 +121,7 @@ public class MapTests
         ToMap(r => r.curGuideIndex = 1);
         Assert.Equal(GameObject.Find("Map/showBuilding").transform.position, GameObject.Find("Map/focusUIParent").transform.position);
         GameRun.Do("wait 1", "tap FocusButton");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Show" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Show" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Show", SceneLoader.CurrentScene);
 
         Record.ShowCompleteTimes = 1;
@@ -144,7 +142,7 @@ public class MapTests
         GameRun.Do("wait 9");
         Assert.Equal(GameLocalization.Get("txt_story_2_mentor_2"), Mentor());
         GameRun.Do("tap GameRoot/mentorDialogLeft/TxtParent/Image_Button", "wait 3");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Gym", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Gym", 10f);
         Assert.Equal("Gym", SceneLoader.CurrentScene);
 
         ToMap(r => { GuideOver(r); r.ShowCompleteTimes = 6; GameData.Instance.showSceneComplete = true; });

@@ -42,7 +42,7 @@ public class PhoneTests
         string data = GameRun.BootToMap();
         OpenPhone();
         GameRun.Do("tap Panel_mobile(Clone)/Enter_Photo");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Photo" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Photo" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Photo", SceneLoader.CurrentScene);
         Assert.Equal(EnteySceneClickType.From_Phone_Click, GameData.Instance.ClickEnteySceneType);
 

@@ -100,7 +100,7 @@ public class RankTests
         Assert.NotNull(GameObject.Find("Show"));
         Assert.True(GameData.Instance.isPlayingRecord);
         Assert.Equal(name, GameData.Instance.curRecordVideoData.showName);
-        EngineLoop.RunUntil(() => back == "VideoBack", 30f);
+        GameRun.RunUntil(() => back == "VideoBack", 30f);
         Assert.Equal(rival.danceEffectData.Count, effects);
         GameRun.Do("wait 0.5");
         Assert.Null(GameObject.Find("Show"));
@@ -128,7 +128,7 @@ public class RankTests
         Assert.Equal("Zoe", GameData.Instance.curCharacterName);
 
         GameRun.Do("tap RankBackground(Clone)/uiParent/rankPar/rankGride/RankLine19/Image_Avatar_BG");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Shaping", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Shaping", 10f);
         Assert.Equal("Shaping", SceneLoader.CurrentScene);
     }
 }

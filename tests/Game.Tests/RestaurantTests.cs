@@ -40,7 +40,7 @@ public class RestaurantTests : IDisposable
         Assert.True(Open("Feed_Game_Egg")); // four taps do not crack it open
 
         GameRun.Do("tap RestaurantGameEggCK", "wait 2");
-        UnityEngine.Random.InitState(1); // the snapshot's 70 % chance comes out yes
+        GameRun.Seed(1); // the snapshot's 70 % chance comes out yes
         GameRun.Do("drag screen 0 -300", "wait 4");
         Assert.False(Open("Feed_Game_Egg") || Open("RestaurantBackGame"));
         Assert.Equal(new[] { 35 }, stars);
@@ -49,7 +49,7 @@ public class RestaurantTests : IDisposable
         GameRun.Do("drag BoiledEgg -447 -496");
         for (int i = 0; i < 5; i++) GameRun.Do("tap RestaurantGameEggCK");
         GameRun.Do("wait 2");
-        UnityEngine.Random.InitState(1);
+        GameRun.Seed(1);
         GameRun.Do("drag screen 0 -300", "wait 4");
         Assert.Equal(2, stars.Count);
         Assert.Equal(posts + 1, Posts);

@@ -41,7 +41,7 @@ public class RewardsTests
         Assert.NotNull(Find("Panel_mobile(Clone)"));
 
         // The phone posts the scene's photo and its gift panel brings 5 stars' fans (1-2 each).
-        Assert.True(EngineLoop.RunUntil(() => Find("Gift(Clone)") != null, 15f));
+        Assert.True(GameRun.RunUntil(() => Find("Gift(Clone)") != null, 15f));
         Assert.Null(Find("Panel_mobile(Clone)"));
         Assert.InRange(GameRun.Record.fansValue, 380, 385);
         Assert.Equal(2, GameRun.Record.levelValue);
@@ -56,14 +56,14 @@ public class RewardsTests
         Assert.Null(Find("Panel_mobile(Clone)"));
 
         // The gift popup opens itself, its stars fly, it closes and the bubble shows.
-        Assert.True(EngineLoop.RunUntil(() => Find("Gift(Clone)") == null, 10f));
+        Assert.True(GameRun.RunUntil(() => Find("Gift(Clone)") == null, 10f));
         EngineLoop.Run(0.2f);
         Assert.True(Find("Dressup/bubble").activeSelf);
         // All stars earned (1 of 1): next leads to the show.
         Assert.Equal(GameSceneID.Show, Object.FindObjectOfType<TabTale.GameDressupSceneManager>().nextSceneId);
 
         GameRun.Do("button BackHome");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         EngineLoop.Run(3f);
         Assert.Empty(GameData.Instance.GetStarSceneIDs);
     }
@@ -76,7 +76,7 @@ public class RewardsTests
         Get<LevelUpSignal>().AddOnce(() => levelUp = true);
 
         for (int i = 0; i < 3; i++) TallenorSignals.GenerateStarSingal.Dispatch(3, 35);
-        Assert.True(EngineLoop.RunUntil(() => Find("Gift(Clone)") != null, 15f));
+        Assert.True(GameRun.RunUntil(() => Find("Gift(Clone)") != null, 15f));
 
         Assert.Equal(16, GameRun.Record.levelValue);
         Assert.Equal(49350, GameRun.Record.currentLevelPoint);

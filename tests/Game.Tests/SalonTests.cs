@@ -43,7 +43,7 @@ public class SalonTests
     static void BackToMap()
     {
         GameRun.Do("button BackHome");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
     }
 
@@ -57,7 +57,7 @@ public class SalonTests
         Assert.False(GameObject.Find("Shampoo").GetComponent<UIButtonTouchDownUpScaleView>().allowTouch);
         GameRun.Do("wait 5", "drag Shower -600 0 1");
         Assert.Equal(2, stars.Count);
-        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Water(Clone)") != null, 3f));
+        Assert.True(GameRun.RunUntil(() => GameObject.Find("Water(Clone)") != null, 3f));
         GameRun.Do("wait 3", "tap DrierNext", "wait 5", "tap BacteriaNext", "wait 6");
         Assert.Equal(4, stars.Count);
 

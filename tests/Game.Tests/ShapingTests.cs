@@ -6,7 +6,6 @@ using Xunit;
 public class ShapingTests
 {
     static GameRecordStateModel Record { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameRecordStateModel>(); } }
-    static GameMorphController Morph { get { return GamePlayerDressController.Instance.mCharacterController.GetComponent<GameMorphController>(); } }
 
     static string EnterShaping()
     {
@@ -21,7 +20,7 @@ public class ShapingTests
         string data = EnterShaping();
         GameObject next = Object.FindObjectOfType<GameShapingSceneManager>().nextButton;
         GameRun.Do("tap Tab_Nose", "tap Nose_2");
-        Assert.Equal(2, Morph.GetMorphValue(DesignFaceStep.Nose));
+        Assert.Contains("Nose,2", GameData.Instance.GetDesingFaceDataList());
         Assert.Contains("Nose_2", GameData.Instance.designFaceDataList);
         Assert.True(next.transform.localScale.x > 0.5f);
 
@@ -30,15 +29,15 @@ public class ShapingTests
         Assert.Equal("Mira", GameData.Instance.curCharacterName);
         Assert.Equal("Mira", Object.FindObjectOfType<GameShapingSceneManager>().characterNameText.text);
         GameRun.Do("button NextButton");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map", 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
         Assert.True(Record.HasKey("FirstFlowEnteredHome") && Record.HasKey("FansBar"));
         GameRun.Do("quit");
 
         GameRun.Boot(data);
         Assert.Equal("Mira", GameData.Instance.curCharacterName);
+        Assert.Contains("Nose,2", GameData.Instance.GetDesingFaceDataList());
         GameRun.Enter(GameSceneID.Shaping);
-        Assert.Equal(2, Morph.GetMorphValue(DesignFaceStep.Nose));
         GameRun.Do("tap Tab_Nose");
         Assert.True(GameObject.Find("Nose_2").transform.Find("selectEffectObj").gameObject.activeSelf);
     }
@@ -48,9 +47,9 @@ public class ShapingTests
     {
         EnterShaping();
         GameRun.Do("tap Tab_Mouth", "tap Mouth_5");
-        Assert.Equal(0, Morph.GetMorphValue(DesignFaceStep.Mouth));
+        Assert.DoesNotContain("Mouth,5", GameData.Instance.GetDesingFaceDataList());
         GameRun.Do("tap Mouth_5"); // opened by the watched video
-        Assert.Equal(5, Morph.GetMorphValue(DesignFaceStep.Mouth));
+        Assert.Contains("Mouth,5", GameData.Instance.GetDesingFaceDataList());
 
         GameRun.Do("button HomeEditNameButton", "type Zed", "tap HomeEditNameClose");
         Assert.Equal("Tallenor", GameData.Instance.curCharacterName);

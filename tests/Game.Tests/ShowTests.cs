@@ -36,7 +36,7 @@ public class ShowTests
         Assert.Equal(new[] { 0, 1, 2, 3 }, Data.designDanceDataArray);
         Assert.True(GameObject.Find("DesignDanceOK").GetComponent<Image>().raycastTarget);
         GameRun.Do("tap DesignDanceOK", "wait 1", "tap " + Effects + "Particle_Star_1", "tap " + Effects + "Sound_Clap_1", "tap " + Effects + "Particle_Star_1");
-        EngineLoop.RunUntil(() => Record.ShowCompleteTimes == 1, 20f);
+        GameRun.RunUntil(() => Record.ShowCompleteTimes == 1, 20f);
         Assert.Equal(1, Record.ShowVideoTotalNum);
         Assert.True(Data.showSceneComplete);
         RecordVideoData saved = JsonMapper.ToObject<RecordVideoData>(Record.ShowRecordList.Single());
@@ -48,7 +48,7 @@ public class ShowTests
         Assert.True(feed.GetItems().Last().IsVideoStagram);
         Assert.NotNull(GameObject.Find("ShowVideoRecordPopup(Clone)"));
         GameRun.Do("wait 4", "button BackHome");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(2, Record.maxStar);
     }
 
@@ -90,15 +90,15 @@ public class ShowTests
         EnterShow();
         DesignStageAndRoutine();
         GameRun.Do("tap DesignDanceOK", "wait 1", "tap " + Effects + "Particle_Star_1");
-        EngineLoop.RunUntil(() => Record.ShowCompleteTimes == 1, 20f);
+        GameRun.RunUntil(() => Record.ShowCompleteTimes == 1, 20f);
         GameRun.Do("wait 4");
         var star = GameObject.Find("Show/Stage/Particle_Star_1").GetComponent<ParticleSystem>();
         Assert.False(star.isPlaying);
         GameRun.Do("tap Replay"); // not owned: one rewarded video per replay
-        EngineLoop.RunUntil(() => star.isPlaying, 10f);
+        GameRun.RunUntil(() => star.isPlaying, 10f);
         Assert.True(Data.isPlayingRecord);
         Assert.Single(Data.curRecordVideoData.danceEffectData);
-        EngineLoop.RunUntil(() => !Data.isPlayingRecord, 20f);
+        GameRun.RunUntil(() => !Data.isPlayingRecord, 20f);
         Assert.Equal(1, Record.ShowCompleteTimes);
         Assert.Equal(40, Data.EffectsScore);
     }

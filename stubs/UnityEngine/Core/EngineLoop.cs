@@ -42,17 +42,6 @@ namespace UnityEngine
             while (Time.now < end - 1e-4) Step();
         }
 
-        public static bool RunUntil(Func<bool> cond, float maxSeconds)
-        {
-            double end = Time.now + maxSeconds;
-            while (!cond())
-            {
-                if (Time.now >= end - 1e-4) return false;
-                Step();
-            }
-            return true;
-        }
-
         // Sends a message (OnApplicationFocus/Pause/Quit...) to every active MonoBehaviour by name.
         public static void Broadcast(string message, params object[] args)
         {

@@ -5,9 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        // Reseeds the generator (tests use it for repeatable runs).
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
         // 0..1, both ends inclusive.
         public static float value { get { return rng.Next(0x1000001) / (float)0x1000000; } }
 
