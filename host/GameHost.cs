@@ -80,7 +80,7 @@ public static class GameHost
         return go;
     }
 
-    static Vector2 ScreenPos(GameObject go)
+    public static Vector2 ScreenPos(GameObject go)
     {
         if (go == null || Camera.main == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
         Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);

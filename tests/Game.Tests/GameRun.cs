@@ -4,7 +4,6 @@ using System.Reflection;
 using TabTale;
 using strange.extensions.context.impl;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,7 +36,7 @@ public static class GameRun
     {
         dataDir = Boot(dataDir, bought);
         Do("button CoverPage_Start");
-        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
         return dataDir;
     }
@@ -67,31 +66,7 @@ public static class GameRun
     public static void Enter(GameSceneID id)
     {
         GameMainController.Instance.EnterScene(id);
-        GameRun.RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
+        RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(id.GetSceneName(), SceneLoader.CurrentScene);
-    }
-
-    /// <summary>A press on target, a drag from one screen point to another over some frames, a hold, and the release.</summary>
-    public static void Drag(GameObject target, Vector2 from, Vector2 to, int frames, float holdSeconds = 0f)
-    {
-        EventSystem es = EventSystem.current;
-        Vector2 p = from;
-        Input.SetTouches(from);
-        es.Send(target, PointerEvent.Down, from);
-        EngineLoop.Step();
-        es.Send(target, PointerEvent.BeginDrag, from);
-        for (int i = 1; i <= frames; i++)
-        {
-            Vector2 q = Vector2.Lerp(from, to, (float)i / frames);
-            Input.SetTouches(q);
-            es.Send(target, PointerEvent.Drag, q, q - p);
-            p = q;
-            EngineLoop.Step();
-        }
-        EngineLoop.Run(holdSeconds);
-        Input.SetTouches();
-        es.Send(target, PointerEvent.EndDrag, to);
-        es.Send(target, PointerEvent.Up, to);
-        EngineLoop.Run(0.5f);
     }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
 using strange.extensions.context.impl;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class MakeupTests
@@ -9,7 +9,7 @@ public class MakeupTests
     static GameRecordStateModel Record { get { return MVCSContext.firstContext.injectionBinder.GetInstance<GameRecordStateModel>(); } }
     static GameCharacterController Character { get { return GameObject.Find("CharacterRoot/MainCharacter").GetComponent<GameCharacterController>(); } }
     static Transform Items { get { return GameObject.Find("Gride_CategoryItems").transform; } }
-    static GameObject ClearTool { get { return Items.Find("Makeup_Clear_Item_Prefab(Clone)/changeImage").gameObject; } }
+    const string ClearTool = "Camera_UI/Canvas/Items/Gride_CategoryItems/Makeup_Clear_Item_Prefab(Clone)/changeImage";
     // The lipstick's tip (two 80-unit steps along the tool held at 305°) and the clear tool's (beside the finger).
     static readonly Vector2 LipstickTip = new Vector2(-92f, 131f), ClearTip = new Vector2(-52f, 24f);
 
@@ -25,10 +25,11 @@ public class MakeupTests
         return new Vector2(p.x, p.y);
     }
 
-    // A stroke the way the event system delivers it: press, drag from right to left through `at`, release.
-    static void Stroke(GameObject target, Vector2 at)
+    // The host's drag: press on the tool where the host presses, carry it until the finger is at `at`, release.
+    static void Stroke(string tool, Vector2 at)
     {
-        GameRun.Drag(target, at + new Vector2(150f, 0f), at - new Vector2(40f, 0f), 12);
+        Vector2 d = at - GameHost.ScreenPos(GameObject.Find(tool));
+        GameRun.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", tool, d.x, d.y));
     }
 
     // Paint alpha of the face's make-up canvas where the screen point hits the face.
@@ -73,13 +74,13 @@ public class MakeupTests
         Vector2 lips = OnScreen("Chun");
         Assert.Equal(0f, FacePaint(lips));
 
-        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        Stroke("DragToolButton", lips - LipstickTip);
         Assert.True(FacePaint(lips) > 0.5f);
         Assert.Equal(0f, FacePaint(OnScreen("EyeLeft")));
         Assert.Contains("lipstick_001_1", GameData.Instance.listMakupUsedItems);
         Assert.Contains("lipstick_001_1", Record.makeupAchievementsList);
 
-        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        Stroke("DragToolButton", lips - LipstickTip);
         TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
         Assert.Equal(new List<int> { Record.makeupSceneTimes == 1 ? 35 : 25 }, stars);
     }
@@ -89,7 +90,7 @@ public class MakeupTests
     {
         ChooseLipstick();
         Vector2 lips = OnScreen("Chun");
-        Stroke(GameObject.Find("lipstick_001_1"), lips - LipstickTip);
+        Stroke("DragToolButton", lips - LipstickTip);
         var wiped = new List<bool>();
         System.Action<bool> onWiped = had => wiped.Add(had);
         GameData.Instance.makeupClearItemFinihedSignal.AddListener(onWiped);
@@ -123,7 +124,7 @@ public class MakeupTests
         Assert.NotNull(GameObject.Find("AniGesture(Clone)"));
 
         // The drag tool's own hand plays its passes and ends.
-        Stroke(GameObject.Find("lipstick_001_1"), OnScreen("Chun") - LipstickTip);
+        Stroke("DragToolButton", OnScreen("Chun") - LipstickTip);
         GameRun.Do("tap Makeup_Cheek", "tap Makeup_Lipstick", "wait 3");
         Assert.Null(GameObject.Find("AniGesture(Clone)"));
 

@@ -28,13 +28,13 @@ public class SpaTests
         return button.GetComponent<Image>().sprite == button.GetComponent<GameSpaCategoryView>().selectSprite;
     }
 
-    // Presses a tool, carries it so its steam (100 units above the finger) is over the client's face,
-    // holds it there and lets go.
+    // The host's drag: presses a tool and carries it, over the given seconds, until its steam (100 units
+    // above the finger) is over the client's face, then lets go; about half of the way is over the face.
     static void HoldOverFace(string tool, float seconds)
     {
-        GameObject target = GameObject.Find(tool);
-        Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position), f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
-        GameRun.Drag(target, new Vector2(s.x, s.y), new Vector2(f.x, f.y - 100f), 10, seconds);
+        Vector3 f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
+        Vector2 d = new Vector2(f.x, f.y - 100f) - GameHost.ScreenPos(GameObject.Find(tool));
+        GameRun.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", tool, d.x, d.y, seconds));
     }
 
     [Fact]
@@ -69,7 +69,7 @@ public class SpaTests
         HoldOverFace("Tool_Steam", 2f);
         Assert.DoesNotContain(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
 
-        HoldOverFace("Tool_Steam", 4f);
+        HoldOverFace("Tool_Steam", 8f);
         TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
         Assert.Contains(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
         Assert.Equal(new List<int> { 513 }, stars);
@@ -85,7 +85,7 @@ public class SpaTests
         Assert.Contains(AssetCategoryType.Spa_Perfume, GameData.Instance.listSpaOverCategory);
         Assert.Equal(before, Face.GetPixels());
 
-        HoldOverFace("Tool_Steam", 4f);
+        HoldOverFace("Tool_Steam", 8f);
         Assert.False(Layer(4));
         Assert.True(Layer(2) && Layer(3));
     }
