@@ -1,9 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using TabTale;
 using strange.extensions.context.impl;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,7 +36,7 @@ public static class GameRun
     {
         dataDir = Boot(dataDir, bought);
         Do("button CoverPage_Start");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
         return dataDir;
     }
@@ -46,34 +46,27 @@ public static class GameRun
         foreach (string c in commands) GameHost.Execute(c);
     }
 
+    /// <summary>Runs frames until the condition holds or the time is up; whether it held.</summary>
+    public static bool RunUntil(Func<bool> cond, float maxSeconds)
+    {
+        for (float t = 0f; !cond(); t += EngineLoop.FixedStep)
+        {
+            if (t >= maxSeconds) return false;
+            EngineLoop.Step();
+        }
+        return true;
+    }
+
+    /// <summary>Reseeds the engine stand-in's random numbers, so that a chance in the game comes out the same each run.</summary>
+    public static void Seed(int seed)
+    {
+        typeof(UnityEngine.Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(seed));
+    }
+
     public static void Enter(GameSceneID id)
     {
         GameMainController.Instance.EnterScene(id);
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
+        RunUntil(() => SceneLoader.CurrentScene == id.GetSceneName() && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal(id.GetSceneName(), SceneLoader.CurrentScene);
-    }
-
-    /// <summary>A press on target, a drag from one screen point to another over some frames, a hold, and the release.</summary>
-    public static void Drag(GameObject target, Vector2 from, Vector2 to, int frames, float holdSeconds = 0f)
-    {
-        EventSystem es = EventSystem.current;
-        Vector2 p = from;
-        Input.SetTouches(from);
-        es.Send(target, PointerEvent.Down, from);
-        EngineLoop.Step();
-        es.Send(target, PointerEvent.BeginDrag, from);
-        for (int i = 1; i <= frames; i++)
-        {
-            Vector2 q = Vector2.Lerp(from, to, (float)i / frames);
-            Input.SetTouches(q);
-            es.Send(target, PointerEvent.Drag, q, q - p);
-            p = q;
-            EngineLoop.Step();
-        }
-        EngineLoop.Run(holdSeconds);
-        Input.SetTouches();
-        es.Send(target, PointerEvent.EndDrag, to);
-        es.Send(target, PointerEvent.Up, to);
-        EngineLoop.Run(0.5f);
     }
 }

@@ -106,7 +106,7 @@ public class RankTests
         Assert.NotNull(GameObject.Find("Show"));
         Assert.True(GameData.Instance.isPlayingRecord);
         Assert.Equal(name, GameData.Instance.curRecordVideoData.showName);
-        EngineLoop.RunUntil(() => back == "VideoBack", 30f);
+        GameRun.RunUntil(() => back == "VideoBack", 30f);
         Assert.Equal(2, firedAt.Count);
         Assert.InRange(firedAt["Particle_stage_star_01"], 6, 8); // a frame is two time steps
         Assert.InRange(firedAt["Light_Effect_1"], 40, 42);
@@ -136,7 +136,7 @@ public class RankTests
         Assert.Equal("Zoe", GameData.Instance.curCharacterName);
 
         GameRun.Do("tap RankBackground(Clone)/uiParent/rankPar/rankGride/RankLine19/Image_Avatar_BG");
-        EngineLoop.RunUntil(() => SceneLoader.CurrentScene == "Shaping", 10f);
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Shaping", 10f);
         Assert.Equal("Shaping", SceneLoader.CurrentScene);
     }
 }

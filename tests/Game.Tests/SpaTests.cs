@@ -28,13 +28,14 @@ public class SpaTests
         return button.GetComponent<Image>().sprite == button.GetComponent<GameSpaCategoryView>().selectSprite;
     }
 
-    // Presses a tool, carries it so its ray point (steam: 100 units above the finger, the other tools:
-    // the finger) is over the client's face or dx beside it, holds it there and lets go.
+    // The host's drag: presses a tool and carries it, over the given seconds, until its ray point (steam:
+    // 100 units above the finger, the other tools: the finger) is over the client's face or dx beside it,
+    // then lets go; about half of the way is over the face.
     static void HoldOverFace(string tool, float seconds, float above = 100f, float dx = 0f)
     {
-        GameObject target = GameObject.Find(tool);
-        Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position), f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
-        GameRun.Drag(target, new Vector2(s.x, s.y), new Vector2(f.x + dx, f.y - above), 10, seconds);
+        Vector3 f = Camera.main.WorldToScreenPoint(Client.transform.Find("head").position);
+        Vector2 d = new Vector2(f.x + dx, f.y - above) - GameHost.ScreenPos(GameObject.Find(tool));
+        GameRun.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", tool, d.x, d.y, seconds));
     }
 
     [Fact]
@@ -70,7 +71,7 @@ public class SpaTests
         HoldOverFace("Tool_Steam", 2f);
         Assert.DoesNotContain(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
 
-        HoldOverFace("Tool_Steam", 4f);
+        HoldOverFace("Tool_Steam", 8f);
         TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
         Assert.Contains(AssetCategoryType.Spa_Steam, GameData.Instance.listSpaOverCategory);
         Assert.Equal(new List<int> { 513 }, stars);
@@ -87,7 +88,7 @@ public class SpaTests
         Assert.Contains(AssetCategoryType.Spa_Perfume, GameData.Instance.listSpaOverCategory);
         Assert.Equal(before, Face.GetPixels());
 
-        HoldOverFace("Tool_Steam", 4f);
+        HoldOverFace("Tool_Steam", 8f);
         Assert.False(Layer(4));
         Assert.True(Layer(2) && Layer(3));
     }
@@ -108,7 +109,7 @@ public class SpaTests
         for (int i = 0; i < steps.Length; i++)
         {
             Assert.False(gift);
-            if (steps[i] == "Steam") HoldOverFace("Tool_Steam", 4f);
+            if (steps[i] == "Steam") HoldOverFace("Tool_Steam", 8f);
             else HoldOverFace("Tool_" + steps[i], steps[i] == "Perfume" ? 3f : 0f, 0f);
             if (i + 1 < steps.Length) Assert.True(Selected("Spa_" + steps[i + 1]));
         }
