@@ -4,13 +4,25 @@ using TabTale;
 
 /// <summary>
 /// The scene table and the prefab table: what the missing scenes and prefabs held of src/'s
-/// code. Every other object, field and asset is a blank placeholder (engine stand-in).
+/// code. Every other object, field and art asset is a blank placeholder (engine stand-in); a
+/// prefab path outside the table names nothing and loads as null.
 /// </summary>
 public static partial class HostTables
 {
+    /// <summary>Prefabs the game loads that hold none of src/'s code (art, effects, models, popups).</summary>
+    static readonly string[] BlankPrefabs = {
+        "MapStar", "Cube", "particle_getfree", "Particle_heart_start", "towel/models/hospitalgown",
+        "Commons/UI Scene Transition", "UIPrefabs/Water", "UIPrefabs/Shaping_Item_Button",
+        "Show/bg_01", "Show/bg_02", "Show/bg_03", "Show/ShowRecordVideoItemPrefab", "Show/ShowRecordVideoEmtyPrefab",
+        "SceneLockMaskPerfab", "GameAgeGatePopup", "NormalStorePrefab", "UIPrefabs/MiniStorePrefab",
+        "ClinicResultPanel", "UIPrefabs/DebugWatchRvPopup",
+        "Feed_Game_Oatmeal", "Feed_Game_Oatmeal_TopUI", "Feed_Game_Juice", "Feed_Game_Juice_TopUI",
+    };
+
     public static void Register()
     {
         SceneLoader.Scenes["Boot"] = Boot;
+        foreach (string path in BlankPrefabs) Prefab(path);
         RegisterGlobal();
         RegisterRewards();
         RegisterMap();

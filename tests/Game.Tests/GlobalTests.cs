@@ -40,6 +40,25 @@ public class GlobalTests
         Assert.Equal("Spa", SceneLoader.CurrentScene);
         Assert.True(Open("SceneLockMaskPerfab"));
         Assert.True(Open("MiniStorePrefab"));
+        // The lock mask takes the pointer: a drag on it does not turn the client behind.
+        Transform client = GameObject.Find("Stooge_0").transform;
+        Quaternion before = client.rotation;
+        GameRun.Do("drag screen 100 0");
+        Assert.Equal(before, client.rotation);
+    }
+
+    [Fact]
+    public void APrefabPathThatNamesNothingLoadsNothingWhileTheArtStaysBlank()
+    {
+        GameRun.BootToMap();
+        GameRun.Enter(GameSceneID.Show);
+        GameRun.Do("wait 1", "tap bg_02", "tap DesignStageNext", "wait 1", "tap Skill_0", "tap Skill_1", "tap Skill_2", "tap Skill_3");
+        // Left idle, the first show's effect list slides away and asks for the category "none".
+        string log = Output("tap DesignDanceOK", "wait 4");
+        Assert.DoesNotContain("Exception", log);
+        Assert.Null(GameObject.Find("none(Clone)"));
+        Assert.Null(GameObject.Find("Show_Items_Particles(Clone)"));
+        Assert.Equal("bg_02", GameObject.Find("BgSlot").transform.GetChild(0).name); // the stage's blank model
     }
 
     static readonly GameProductId[] Products = (GameProductId[])Enum.GetValues(typeof(GameProductId));

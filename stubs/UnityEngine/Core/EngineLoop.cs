@@ -116,14 +116,16 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, null); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-        // Never null: table prefabs, blank placeholder templates, or a blank asset of the asked type
-        // (an untyped path outside the prefab table is taken for a texture).
+        // Table prefabs, or a blank asset of the asked type for the missing art (an untyped path outside
+        // the prefab table is taken for a texture); null for a prefab path outside the table, which
+        // names nothing, as the engine gives for a path with no resource.
         public static Object Load(string path, Type systemTypeInstance)
         {
             var t = systemTypeInstance;
             string last = path.Substring(path.LastIndexOf('/') + 1);
             if (t == null || t == typeof(Object))
                 t = Prefabs.ContainsKey(path) ? typeof(GameObject) : typeof(Object).Assembly.GetType("UnityEngine.Texture2D") ?? typeof(GameObject);
+            if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && !Prefabs.ContainsKey(path)) return null;
             string key = t.FullName + ":" + path;
             if (cache.TryGetValue(key, out var hit) && hit) return hit;
             Object o;

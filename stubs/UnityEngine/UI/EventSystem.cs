@@ -67,8 +67,9 @@ namespace UnityEngine.EventSystems
         void OnEnable() { if (s_Current == null) s_Current = this; }
         void OnDestroy() { if (ReferenceEquals(s_Current, this)) s_Current = null; }
 
-        public bool IsPointerOverGameObject() { return pointerOver; }
-        public bool IsPointerOverGameObject(int pointerId) { return pointerOver; }
+        // An open modal's full-screen blocker takes the pointer wherever it is (this object is in no modal).
+        public bool IsPointerOverGameObject() { return pointerOver || (InputFilter != null && !InputFilter(gameObject)); }
+        public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
 
         public void Tap(GameObject target, Vector2 pos)
         {
