@@ -12,6 +12,8 @@ public static partial class HostTables
             FaceSceneList(canvas, "Categories", "Gride_BigCategory");
             GameObject items = FaceSceneList(canvas, "Items", "Gride_CategoryItems");
             items.GetComponent<GridLayoutGroup>().constraintCount = 3;
+            items.transform.parent.localPosition = new Vector3(400f, 0f, 0f); // the item list's view, right of the face
+            ((RectTransform)items.transform.parent).sizeDelta = new Vector2(200f, 700f);
             GameObject dragParent = Child(canvas, "DragParent"), gestureParent = Child(canvas, "GestureParent");
             // Hint targets on the face (eyes, lips, cheek, painting), as seen from the category view and zoomed in.
             Transform[] pos = UIPoints(canvas, "pos", new Vector2(-40f, 110f), new Vector2(-10f, -160f), new Vector2(-120f, -40f), new Vector2(-60f, 190f));

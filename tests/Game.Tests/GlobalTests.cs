@@ -61,6 +61,22 @@ public class GlobalTests
         Assert.Equal("bg_02", GameObject.Find("BgSlot").transform.GetChild(0).name); // the stage's blank model
     }
 
+    [Fact]
+    public void AListParkedBelowItsViewSpringsBackSoItsItemsAreDraggedFromWhereTheyShow()
+    {
+        GameRun.Boot();
+        GameRun.Enter(GameSceneID.MakeUp);
+        // A second category's list starts one and a half heights down; the scroll view brings it back.
+        GameRun.Do("tap Makeup_Lipstick", "wait 1", "tap lipstick_001_1", "wait 1");
+        Assert.Equal(0f, GameObject.Find("Gride_CategoryItems").transform.localPosition.y, 1);
+        var stars = new System.Collections.Generic.List<int>();
+        System.Action<int, int> onStars = (count, value) => stars.Add(value);
+        TallenorSignals.GenerateStarSingal.AddListener(onStars);
+        GameRun.Do("drag lipstick_001_1 -445 -483"); // from the list across the lips
+        TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
+        Assert.Single(stars);
+    }
+
     static readonly GameProductId[] Products = (GameProductId[])Enum.GetValues(typeof(GameProductId));
 
     [Fact]
