@@ -13,7 +13,7 @@ using UnityEngine.UI;
 public static class GameHost
 {
     public const string Help =
-        "tap TARGET | button ID_OR_NAME | drag TARGET|screen DX DY [SECONDS] | swipe left|right|up|down [TARGET] | " +
+        "tap TARGET[#N] | button ID_OR_NAME | drag TARGET[#N]|screen DX DY [SECONDS] | swipe left|right|up|down [TARGET] | " +
         "pinch DELTA | key KEYCODE | type TEXT | focus on|off | wait SECONDS | scene | quit";
 
     public static void Boot(string dataDir)
@@ -34,7 +34,7 @@ public static class GameHost
         string[] args = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         switch (a[0].ToLowerInvariant())
         {
-            case "quit": EngineLoop.Broadcast("OnApplicationQuit"); return false;
+            case "quit": EngineLoop.Quit(); return false;
             case "wait": EngineLoop.Run(float.Parse(arg)); return true;
             case "scene": Console.Write(Describe()); return true;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
@@ -62,9 +62,27 @@ public static class GameHost
 
     static GameObject Target(string nameOrPath)
     {
+        // NAME#N (or PATH#N): the Nth, from 1, of the live objects of that name or path, in scene order.
+        int hash = nameOrPath.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out int n) && n > 0)
+        {
+            string key = nameOrPath.Substring(0, hash).TrimStart('/');
+            var all = SceneLoader.RootObjects.Where(r => r.activeSelf).SelectMany(r => Tree(r.transform, r.name))
+                .Where(e => e.path == key || e.t.name == key).ToList();
+            if (n > all.Count) throw new ArgumentException(all.Count + " objects named " + key);
+            return all[n - 1].t.gameObject;
+        }
         GameObject go = GameObject.Find(nameOrPath);
         if (go == null) throw new ArgumentException("no object named " + nameOrPath);
         return go;
+    }
+
+    static System.Collections.Generic.IEnumerable<(Transform t, string path)> Tree(Transform t, string path)
+    {
+        yield return (t, path);
+        for (int i = 0; i < t.childCount; i++)
+            if (t.GetChild(i).gameObject.activeSelf)
+                foreach (var e in Tree(t.GetChild(i), path + "/" + t.GetChild(i).name)) yield return e;
     }
 
     /// <summary>The missing scene's button: a blank object with the game's button view.</summary>

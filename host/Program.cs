@@ -24,6 +24,7 @@ public static class Program
                 Console.WriteLine("command failed: " + e.Message);
             }
         }
+        if (line == null) GameHost.Execute("quit"); // the end of input quits the app
         return 0;
     }
 }

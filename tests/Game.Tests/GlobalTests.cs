@@ -77,6 +77,28 @@ public class GlobalTests
         Assert.Single(stars);
     }
 
+    [Fact]
+    public void QuittingDestroysTheScenesViewsSoAFaceDesignIsKept()
+    {
+        string data = GameRun.BootToMap();
+        GameRun.Enter(GameSceneID.Shaping);
+        GameRun.Do("tap Tab_Nose", "tap Nose_2", "quit");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameShapingSceneManager>());
+        GameRun.Boot(data);
+        Assert.Equal(new[] { "Nose,2" }, Record.GetCharacterFaceRecordList);
+    }
+
+    [Fact]
+    public void TheNthOfSeveralSameNamedItemsIsTapped()
+    {
+        GameRun.BootToMap();
+        GameRun.Do("wait 3", "button Map_HairSalon", "wait 4", "drag Shampoo -600 0 1", "wait 5", "drag Shower -600 0 1", "wait 5",
+            "tap DrierNext", "wait 5", "tap BacteriaNext", "wait 6");
+        // The third colour, then the third style: a rewarded video unlocks it, a second tap chooses it.
+        GameRun.Do("tap SalonColorItem(Clone)#3", "tap SalonHairTypeItem(Clone)#3", "wait 1", "tap SalonHairTypeItem(Clone)#3", "wait 1");
+        Assert.Equal("hair_004_3", GamePlayerDressController.Instance.mCharacterController.GetDressupStatusRef(AssetCategoryType.HairSalon_Hair).targetAssetId);
+    }
+
     static readonly GameProductId[] Products = (GameProductId[])Enum.GetValues(typeof(GameProductId));
 
     [Fact]

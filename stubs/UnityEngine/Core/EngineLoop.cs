@@ -61,6 +61,15 @@ namespace UnityEngine
                     Engine.Send(b, message, args ?? new object[0]);
         }
 
+        // The app quits as in the engine: OnApplicationQuit, then every object is destroyed (the scene's,
+        // then those kept across loads), so OnDisable/OnDestroy run.
+        public static void Quit()
+        {
+            Broadcast("OnApplicationQuit");
+            foreach (var root in Engine.roots.Where(r => !r.dontDestroy).ToArray()) Engine.DestroyNow(root);
+            foreach (var root in Engine.roots.ToArray()) Engine.DestroyNow(root);
+        }
+
         public static void Reset()
         {
             try { Resetting?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
