@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Global services: scene locks, entitlements, rewarded video, stores, rate-us, album,
-/// screenshots, social, analytics, permissions, privacy page, scene buttons, dialogs, touch mask.</summary>
+/// screenshots, social, analytics, permissions, privacy page, scene buttons, dialogs, touch mask; and the
+/// engine's part: missing prefabs, the pointer over a modal, scroll views, same-named targets, quitting.</summary>
 public class GlobalTests
 {
     static T Get<T>() { return MVCSContext.firstContext.injectionBinder.GetInstance<T>(); }
