@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Global services: scene locks, entitlements, rewarded video, stores, rate-us, album,
-/// screenshots, social, analytics, permissions, privacy page, scene buttons, dialogs, touch mask.</summary>
+/// screenshots, social, analytics, permissions, privacy page, scene buttons, dialogs, touch mask; and the
+/// engine's part: missing prefabs, the pointer over a modal, scroll views, same-named targets, quitting.</summary>
 public class GlobalTests
 {
     static T Get<T>() { return MVCSContext.firstContext.injectionBinder.GetInstance<T>(); }
@@ -49,9 +50,55 @@ public class GlobalTests
         GameRun.Do("tap StoreClose");
         Assert.False(Open("MiniStorePrefab"));
         Assert.True(Open("SceneLockMaskPerfab"));
+        // The lock mask takes the pointer: a drag on it does not turn the client behind.
+        Transform client = GameObject.Find("Stooge_0").transform;
+        Quaternion before = client.rotation;
+        GameRun.Do("drag screen 100 0");
+        Assert.Equal(before, client.rotation);
         GameRun.Do("button BackHome", "wait 4");
         Assert.Equal("Map", SceneLoader.CurrentScene);
         Assert.False(Open("SceneLockMaskPerfab"));
+    }
+
+    [Fact]
+    public void APrefabPathThatNamesNothingLoadsNothingWhileTheArtStaysBlank()
+    {
+        GameRun.BootToMap();
+        GameRun.Enter(GameSceneID.Show);
+        GameRun.Do("wait 1", "tap bg_02", "tap DesignStageNext", "wait 1", "tap Skill_0", "tap Skill_1", "tap Skill_2", "tap Skill_3");
+        // Left idle, the first show's effect list slides away and asks for the category "none".
+        string log = Output("tap DesignDanceOK", "wait 4");
+        Assert.DoesNotContain("Exception", log);
+        Assert.Null(GameObject.Find("none(Clone)"));
+        Assert.Null(GameObject.Find("Show_Items_Particles(Clone)"));
+        Assert.Equal("bg_02", GameObject.Find("BgSlot").transform.GetChild(0).name); // the stage's blank model
+    }
+
+    [Fact]
+    public void AListParkedBelowItsViewSpringsBackSoItsItemsAreDraggedFromWhereTheyShow()
+    {
+        GameRun.Boot();
+        GameRun.Enter(GameSceneID.MakeUp);
+        // A second category's list starts one and a half heights down; the scroll view brings it back.
+        GameRun.Do("tap Makeup_Lipstick", "wait 1", "tap lipstick_001_1", "wait 1");
+        Assert.Equal(0f, GameObject.Find("Gride_CategoryItems").transform.localPosition.y, 1);
+        var stars = new System.Collections.Generic.List<int>();
+        System.Action<int, int> onStars = (count, value) => stars.Add(value);
+        TallenorSignals.GenerateStarSingal.AddListener(onStars);
+        GameRun.Do("drag lipstick_001_1 -445 -483"); // from the list across the lips
+        TallenorSignals.GenerateStarSingal.RemoveListener(onStars);
+        Assert.Single(stars);
+    }
+
+    [Fact]
+    public void QuittingDestroysTheScenesViewsSoAFaceDesignIsKept()
+    {
+        string data = GameRun.BootToMap();
+        GameRun.Enter(GameSceneID.Shaping);
+        GameRun.Do("tap Tab_Nose", "tap Nose_2", "quit");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<GameShapingSceneManager>());
+        GameRun.Boot(data);
+        Assert.Equal(new[] { "Nose,2" }, Record.GetCharacterFaceRecordList);
     }
 
     static readonly GameProductId[] Products = (GameProductId[])Enum.GetValues(typeof(GameProductId));
