@@ -101,7 +101,8 @@ public class GameContextView : ContextView
 
     void OnUIButtonById(TallenorUIButtonId id)
     {
-        if (id == TallenorUIButtonId.CoverPage_Start && GameData.Instance.CurSceneID == GameSceneID.CoverPage)
+        if (id == TallenorUIButtonId.CoverPage_Start && GameData.Instance.CurSceneID == GameSceneID.CoverPage
+            && !GameMainController.Instance.ProcessingAgeGate)
             GameMainController.Instance.EnterScene(GameSceneID.Map);
     }
 }

@@ -68,7 +68,15 @@ public class SpaCleanMainPaintCommand : strange.extensions.command.impl.Command
 			makeupPaintKit.SetCurrentCanvasLayer(6);
 			lMask = Resources.Load("brush/concealer", typeof(Texture)) as Texture2D;
 			break;
-		default: // No treatment layer (perfume, pimples): nothing to paint or erase.
+		case AssetCategoryType.Spa_Pimple: // 青春痘 Layer 1，擠壓 Layer 101
+		case AssetCategoryType.Spa_PimpleSwab:
+			makeupPaintKit.CurrentStepType = MakeupStepType.PimpleSwab;
+			makeupPaintKit.SetCurrentCanvasLayer(101);
+			makeupPaintKit.ResetCurrentLayer();
+			makeupPaintKit.CurrentStepType = MakeupStepType.LipGloss;
+			makeupPaintKit.SetCurrentCanvasLayer(1);
+			break;
+		default: // No treatment layer (perfume): nothing to paint or erase.
 			Release();
 			return;
 		}

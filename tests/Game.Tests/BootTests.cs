@@ -7,8 +7,9 @@ public class BootTests
     public void BootOpensTheCoverPageWithItsAgeGateAndRestoresTheSavedPlayerAfterARestart()
     {
         string data = GameRun.Boot();
-        // The age gate stays open on an empty or non-number age and records a whole one.
-        GameRun.Do("tap AgeGateOk", "type 8x", "tap AgeGateOk");
+        // The age gate stays open on an empty or non-number age, holds back Start and records a whole one.
+        GameRun.Do("tap AgeGateOk", "type 8x", "tap AgeGateOk", "button CoverPage_Start", "wait 3");
+        Assert.Equal("CoverPage", SceneLoader.CurrentScene);
         Assert.NotNull(GameObject.Find("GameAgeGatePopup(Clone)"));
         Assert.False(GameRun.Record.HasKey(GameMainController.Instance.AgeGatePopupKey));
         GameRun.Do("type 30", "tap AgeGateOk");

@@ -35,10 +35,17 @@ public static class GameRun
     public static string BootToMap(string dataDir = null, params GameProductId[] bought)
     {
         dataDir = Boot(dataDir, bought);
+        StartFromCoverPage();
+        return dataDir;
+    }
+
+    /// <summary>Answers the age gate if it waits, as a player does, then starts and waits for the Map.</summary>
+    public static void StartFromCoverPage()
+    {
+        if (GameMainController.Instance.ProcessingAgeGate) Do("type 30", "tap AgeGateOk");
         Do("button CoverPage_Start");
         RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
         Assert.Equal("Map", SceneLoader.CurrentScene);
-        return dataDir;
     }
 
     public static void Do(params string[] commands)

@@ -16,8 +16,7 @@ public class MapTests
     {
         GameRun.Boot(null, bought);
         setup?.Invoke(Record);
-        GameRun.Do("button CoverPage_Start");
-        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.StartFromCoverPage();
         EngineLoop.Run(3f);
     }
 

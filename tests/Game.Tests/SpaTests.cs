@@ -112,10 +112,12 @@ public class SpaTests
             if (steps[i] == "Steam") HoldOverFace("Tool_Steam", 8f);
             else HoldOverFace("Tool_" + steps[i], steps[i] == "Perfume" ? 3f : 0f, 0f);
             if (i + 1 < steps.Length) Assert.True(Selected("Spa_" + steps[i + 1]));
+            // The pimple step takes the pimples (1) and their squeezed marks (101) off, nothing else.
+            if (steps[i] == "Pimple") Assert.True(!Layer(1) && !Layer(101) && Layer(2) && Layer(4) && Layer(5) && Layer(6));
         }
         Assert.True(gift);
         Assert.Contains(AssetCategoryType.Spa_PimpleSwab, GameData.Instance.listSpaOverCategory);
-        Assert.All(new[] { 2, 3, 4, 5, 6, 7 }, id => Assert.False(Layer(id)));
+        Assert.All(new[] { 1, 2, 3, 4, 5, 6, 7, 101 }, id => Assert.False(Layer(id)));
         GameSpaSceneManager manager = Object.FindObjectOfType<GameSpaSceneManager>();
         Assert.True(manager.nextButton.transform.localScale.x > 0.5f);
 
