@@ -13,7 +13,7 @@ public static partial class HostTables
     static readonly string[] BlankPrefabs = {
         "MapStar", "Cube", "particle_getfree", "Particle_heart_start", "towel/models/hospitalgown",
         "Commons/UI Scene Transition", "UIPrefabs/Water", "UIPrefabs/Shaping_Item_Button",
-        "Show/bg_01", "Show/bg_02", "Show/bg_03", "Show/ShowRecordVideoItemPrefab", "Show/ShowRecordVideoEmtyPrefab",
+        "Show/bg_01", "Show/bg_02", "Show/bg_03", "Show/ShowRecordVideoEmtyPrefab",
         "SceneLockMaskPerfab",
         "ClinicResultPanel", "UIPrefabs/DebugWatchRvPopup",
         "Feed_Game_Oatmeal", "Feed_Game_Oatmeal_TopUI", "Feed_Game_Juice", "Feed_Game_Juice_TopUI",

@@ -63,6 +63,8 @@ public static partial class HostTables
             timer.timeUIText = Child(timer.gameObject, "TimeText", typeof(Text)).GetComponent<Text>();
             timer.hideTrans = new[] { Child(timer.gameObject, "DailyBadge").transform };
             Child(map, "GameCenter", typeof(GameCenterView));
+            // The list of the player's shows.
+            ShowButton(map, "MyDances", () => GameMainController.Instance.ShowPopup("Show/ShowRecordVideoUIPopup", TabTale.IModalMaskType.NonMasked));
         };
 
         // The leaderboard popup: its camera, 20 rows of a league page, the spare row for the

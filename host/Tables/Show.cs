@@ -94,6 +94,14 @@ public static partial class HostTables
         {
             var list = root.AddComponent<ShowRecordVideoUIPopupView>();
             list.targetGride = Child(Child(root, "Scroll", typeof(ScrollRect)), "Grid", typeof(GridLayoutGroup));
+            list.shieldImage = Child(root, "Shield", typeof(Image));
+            ShowButton(root, "Close", list.ClosePopup).AddComponent<ModalButtonClose>();
+        };
+        Resources.Prefabs["Show/ShowRecordVideoItemPrefab"] = root =>
+        {
+            root.AddComponent<Image>();
+            root.AddComponent<Button>();
+            root.AddComponent<ShowRecordVideoItemView>();
         };
         Resources.Prefabs["ShowVideoRecordItem"] = root =>
             root.AddComponent<StagramMessageItem>().deletedBtn = Child(root, "Delete", typeof(CommonButtonBase)).GetComponent<CommonButtonBase>();

@@ -105,4 +105,44 @@ public class ShowTests
         Assert.Equal(1, Record.ShowCompleteTimes);
         Assert.Equal(40, Data.EffectsScore);
     }
+    static string[] MyDances()
+    {
+        return GameObject.Find("ShowRecordVideoUIPopup(Clone)/Scroll/Grid").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name.Replace("(Clone)", "")).ToArray();
+    }
+
+    [Fact]
+    public void MyDancesOnTheMapListsTheSavedShowsNewestFirstAndATapPlaysOneOverTheMap()
+    {
+        GameRun.BootToMap();
+        GameRun.Do("tap MyDances", "wait 1");
+        Assert.Equal(new[] { "ShowRecordVideoEmtyPrefab", "ShowRecordVideoEmtyPrefab" }, MyDances());
+        GameRun.Do("tap Close", "wait 1");
+        GameRun.Enter(GameSceneID.Show);
+        GameRun.Do("wait 1");
+        DesignStageAndRoutine();
+        GameRun.Do("tap DesignDanceOK", "wait 1", "tap " + Effects + "Particle_Star_1");
+        GameRun.RunUntil(() => Record.ShowCompleteTimes == 1, 20f);
+        GameRun.Do("wait 4", "button BackHome");
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.Do("tap MyDances", "wait 1");
+        Assert.Equal(2, Data.curMapPopupStatus);
+        Assert.Equal(new[] { "ShowRecordVideoItemPrefab", "ShowRecordVideoEmtyPrefab", "ShowRecordVideoEmtyPrefab" }, MyDances());
+        GameRun.Do("tap ShowRecordVideoItemPrefab(Clone)", "wait 1");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        var star = GameObject.Find("Show/Stage/Particle_Star_1").GetComponent<ParticleSystem>();
+        Assert.True(GameRun.RunUntil(() => star.isPlaying, 10f)); // the recorded effect
+        GameRun.RunUntil(() => GameObject.Find("Show") == null, 20f);
+        Assert.NotNull(GameObject.Find("ShowRecordVideoUIPopup(Clone)"));
+        GameRun.Do("tap Close", "wait 1");
+        Assert.Null(GameObject.Find("ShowRecordVideoUIPopup(Clone)"));
+        Assert.Equal(0, Data.curMapPopupStatus);
+
+        // A second record comes first; the first item plays it, the second the older one.
+        string first = Record.ShowRecordList[0];
+        Record.ShowRecordList = new System.Collections.Generic.List<string> { first, first.Replace("bg_02", "bg_03") };
+        GameRun.Do("tap MyDances", "wait 1", "tap ShowRecordVideoItemPrefab(Clone)#1", "wait 1");
+        Assert.Equal(new[] { "bg_03" }, Data.curRecordVideoData.sceneModels);
+        GameRun.Do("key Escape", "wait 1", "tap ShowRecordVideoItemPrefab(Clone)#2", "wait 1");
+        Assert.Equal(new[] { "bg_02" }, Data.curRecordVideoData.sceneModels);
+    }
 }
