@@ -30,7 +30,7 @@ public class GYMBikeGame : GYMBaseGame
     {
         base.LaunchGame();
 
-        StartCoroutine(OnBuildGame());
+        StartCoroutine("OnBuildGame");
     }
 
     public override void TerminateGame()
@@ -62,7 +62,7 @@ public class GYMBikeGame : GYMBaseGame
 
         // Waits 2.7 seconds for the mount animation before pedalling starts.
         yield return new WaitForSeconds(2.7f);
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
     }
 
     private void moveCamera(bool isUp)
@@ -110,7 +110,7 @@ public class GYMBikeGame : GYMBaseGame
         missCount = 0;
         // Reopens the Update gate so a later failure can trigger recovery again.
         isEnd = true;
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
     }
 
     /// <summary>
@@ -127,8 +127,10 @@ public class GYMBikeGame : GYMBaseGame
         willShowFail = false;
         missCount = 0;
 
-        StopCoroutine(EndGame());
-        StopCoroutine(StartGame());
+        // Started by name, so these stop a mount or fail recovery still waiting.
+        StopCoroutine("OnBuildGame");
+        StopCoroutine("EndGame");
+        StopCoroutine("StartGame");
 
         charaterAnimator.speed = 1;
         itemAnimator.speed = 1;
@@ -159,7 +161,7 @@ public class GYMBikeGame : GYMBaseGame
         if (willShowFail && isEnd)
         {
             isEnd = false;
-            StartCoroutine(EndGame());
+            StartCoroutine("EndGame");
         }
     }
 }

@@ -47,8 +47,8 @@ public class GYMHulaGame : GYMBaseGame
 
         yield return new WaitForSeconds(3.06f);
 
-        StartCoroutine(StartGame());
-        StartCoroutine(Loop());
+        StartCoroutine("StartGame");
+        StartCoroutine("Loop");
     }
 
     /// <summary>
@@ -110,18 +110,21 @@ public class GYMHulaGame : GYMBaseGame
         willShowFail = false;
         isEnd = true;
                 
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
+        // The fail ended the variant loop (isGaming false); it starts again with the stage.
+        StopCoroutine("Loop");
+        StartCoroutine("Loop");
     }
 
     /// <summary>
-    /// StopCoroutine is given fresh iterators here, so coroutines already running are not stopped
-    /// by these calls; they end through the flags cleared below.
+    /// The fail sequence, start sequence and variant loop were started by name, so these calls stop
+    /// them even while they wait; nothing restarts the stage or its loop sound afterwards.
     /// </summary>
     IEnumerator OverGame()
     {
-        StopCoroutine(EndGame());
-        StopCoroutine(StartGame());
-        StopCoroutine(Loop());
+        StopCoroutine("EndGame");
+        StopCoroutine("StartGame");
+        StopCoroutine("Loop");
 
         soundManager.StopSound(CustomSoundMapping.Map.GymHula, TabTale.SoundLayer.Main);
         willShowFail = false;
@@ -150,7 +153,7 @@ public class GYMHulaGame : GYMBaseGame
         if (willShowFail && isEnd)
         {
             isEnd = false;
-            StartCoroutine(EndGame());
+            StartCoroutine("EndGame");
         }
     }
 }

@@ -46,7 +46,7 @@ public class GYMRopeGame : GYMBaseGame
         GYMCountDownView v = countDown.GetComponent<GYMCountDownView>();
         yield return new WaitForSeconds(v.totalTime);
 
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
     }
 
     IEnumerator StartGame()
@@ -72,14 +72,15 @@ public class GYMRopeGame : GYMBaseGame
         missCount = 0;
         willShowFail = false;
 
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
     }
 
     IEnumerator OverGame()
     {
-        StopCoroutine(StartGame());
-        StopCoroutine(EndGame());
-        StopCoroutine(OnJump());
+        // Started by name, so these stop a fail sequence still waiting.
+        StopCoroutine("StartGame");
+        StopCoroutine("EndGame");
+        StopCoroutine("OnJump");
 
         gameData.isCanCreateGymBtn = false;
         isGaming = false;
@@ -124,11 +125,11 @@ public class GYMRopeGame : GYMBaseGame
                 // false so this fires once.
                 if (willShowFail)
                 {
-                    StartCoroutine(EndGame());
+                    StartCoroutine("EndGame");
                 }
                 else
                 {
-                    StartCoroutine(OnJump());
+                    StartCoroutine("OnJump");
                 }
             }
 

@@ -42,7 +42,7 @@ public class GYMWeightGame : GYMBaseGame
 
         yield return new WaitForSeconds(2.44f);
 
-        StartCoroutine(StartGame());
+        StartCoroutine("StartGame");
     }
 
     IEnumerator StartGame()
@@ -86,8 +86,9 @@ public class GYMWeightGame : GYMBaseGame
         gameData.isCanCreateGymBtn = false;
         willShowFail = false;
         missCount = 0;
-        StopCoroutine(EndGame());
-        StopCoroutine(StartGame());
+        // Started by name, so these stop a start or fail sequence still waiting.
+        StopCoroutine("EndGame");
+        StopCoroutine("StartGame");
 
         soundManager.StopSound(CustomSoundMapping.Map.GymWeight, TabTale.SoundLayer.Main);
         itemAnimator.speed = charaterAnimator.speed = 1f;
@@ -114,7 +115,7 @@ public class GYMWeightGame : GYMBaseGame
             if (asi.IsName("dumbbell_end_01") || asi.IsName("dumbbell_end_02"))
             {
                 StopCoroutine(CheckEnd());
-                StartCoroutine(StartGame());
+                StartCoroutine("StartGame");
                 break;
             }
             else
@@ -129,7 +130,7 @@ public class GYMWeightGame : GYMBaseGame
         if (willShowFail && isEnd)
         {
             isEnd = false;
-            StartCoroutine(EndGame());
+            StartCoroutine("EndGame");
         }
     }
 

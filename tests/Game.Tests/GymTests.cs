@@ -39,6 +39,71 @@ public class GymTests
             }
     }
 
+    // Hits the buttons on the panel at once, one after another, until done.
+    static void HitAtOnce(Func<bool> done, float maxSeconds)
+    {
+        Transform panel = GameObject.Find("CombooButPanel").transform;
+        for (float end = Time.time + maxSeconds; !done() && Time.time < end; EngineLoop.Step())
+            for (int i = 0; i < panel.childCount && !done(); i++)
+                foreach (DanceSceneButton part in panel.GetChild(i).GetComponentsInChildren<DanceSceneButton>()) EventSystem.current.Tap(part.gameObject, Vector2.zero);
+    }
+
+    // Plays up to the given number of hits, lets three buttons go by so the stage fails, then hits
+    // one more, which ends the stage: during its fail sequence, or once it has started again.
+    static void FailThenEndStage(List<int> gold, int hits, bool afterRestart)
+    {
+        PlayButtons(() => gold.Count == hits, 30f);
+        int misses = 0;
+        Action onMiss = () => misses++;
+        TallenorSignals.GymMissSignal.AddListener(onMiss);
+        Assert.True(GameRun.RunUntil(() => misses == 3, 10f));
+        TallenorSignals.GymMissSignal.RemoveListener(onMiss);
+        if (afterRestart) Assert.True(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 3f));
+        else EngineLoop.Step();
+        HitAtOnce(() => gold.Count == hits + 1, 2f);
+        Assert.Equal(hits + 1, gold.Count);
+    }
+
+    static Dictionary<List<string>, TabTale.SoundLayer> Looping { get { return MVCSContext.firstContext.injectionBinder.GetInstance<TabTale.SoundManager>().Looping; } }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AStageEndedDuringOrJustAfterItsFailLeavesNoButtonsOrLoopSoundBehind(bool hoopAfterRestart)
+    {
+        float step = EngineLoop.FixedStep;
+        EngineLoop.FixedStep = 0.1f;
+        var gold = new List<int>();
+        Action<int, Vector3> onGold = (dt, pos) => gold.Add(dt);
+        try
+        {
+            StartWorkout();
+            TallenorSignals.GymGenerateStarSignal.AddListener(onGold);
+            FailThenEndStage(gold, 16, hoopAfterRestart); // 3 gold a hit: the bike comes at 50
+            // No buttons until the bike has been mounted, and no hoop sound with the bike.
+            Assert.False(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 4f));
+            Assert.True(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 3f));
+            Assert.True(GameObject.Find("bike").activeSelf);
+            Assert.False(Looping.ContainsKey(CustomSoundMapping.Map.GymHula));
+            if (hoopAfterRestart) return;
+
+            FailThenEndStage(gold, 24, false); // the weights come at 75
+            Assert.False(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 4f));
+            Assert.True(GameRun.RunUntil(() => Data.isCanCreateGymBtn, 3f));
+            Assert.True(GameObject.Find("dumbbell").activeSelf);
+
+            FailThenEndStage(gold, 33, true); // the workout ends at 100
+            Assert.True(GameRun.RunUntil(() => GameObject.Find("GYMResultPanel(Clone)") != null, 30f));
+            Assert.False(Data.isCanCreateGymBtn);
+            Assert.False(Looping.ContainsKey(CustomSoundMapping.Map.GymWeight));
+        }
+        finally
+        {
+            TallenorSignals.GymGenerateStarSignal.RemoveListener(onGold);
+            EngineLoop.FixedStep = step;
+        }
+    }
+
     [Fact]
     public void AWorkoutRunsRopeHulaBikeWeightsByGoldThenShowsItsResult()
     {
