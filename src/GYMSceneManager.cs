@@ -623,15 +623,17 @@ protected override void PlayEnd(GameSceneID pSceneId)
         bubble.SetActive(false);
         yield return new WaitForSeconds(3f);
 
-        StartCoroutine(ShowBubble());
+        StartCoroutine("ShowBubble");
 	}
 	
 	/// <summary>
-	/// Every popup close starts another ShowBubble loop, so loops can stack up.
+	/// Every popup close starts the ShowBubble loop afresh; it runs by name, so the loop already
+	/// running is stopped first and loops never stack up.
 	/// </summary>
 	private void changeNextButton(string _str)
 	{
-		StartCoroutine (ShowBubble ());
+		StopCoroutine ("ShowBubble");
+		StartCoroutine ("ShowBubble");
 
 		if(GameMainController.Instance.IsPurchased(GameProductId.FullVersion))
 		{

@@ -268,8 +268,9 @@ public class RestMiniGameBanana : TabTale.GameView
 
         if (curSliceStepIndex == 6)
         {
-			// Finishes at 80% of the last clip so the effect sound overlaps its end.
-			yield return new WaitForSeconds (thirdPartModelAnim.clip.length * 0.8f);
+			// Finishes at 80% of the last clip as played (at double speed), so the effect sound
+			// overlaps its end and the clip still plays through the wait.
+			yield return new WaitForSeconds (thirdPartModelAnim.clip.length * 0.8f / 2f);
 			soundManager.PlaySound (new List<string> { "sound_mesh_particle_effect" }, SoundLayer.Main, false);
             TallenorSignals.RestaurantFinishGameSignal.Dispatch(GameRestaurantItemId.Banana);
             TallenorSignals.SwipeGestureSignal.RemoveListener(ProcessSwipeGesture);

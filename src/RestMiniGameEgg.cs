@@ -204,13 +204,13 @@ public class RestMiniGameEgg : TabTale.GameView
                 // Progress only goes up, so dragging back does not reverse the cut.
                 if (cut_pro < cuttingPro && cuttingPro < 1.0f) {
                     cut_pro = cuttingPro;
-                    StartCoroutine (EggRip());
+                    StartCoroutine ("EggRip");
                 }
                 // Reaching the bottom ends the game. Later updates stay ignored because FinishDrag
                 // sets Finish first.
                 if (targetPos <= EGGTOP_BTM)
                 {
-                    StopCoroutine(EggRip());
+                    StopCoroutine("EggRip");
                     StartCoroutine(FinishDrag());
                 }
                 break;

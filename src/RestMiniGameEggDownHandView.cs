@@ -29,7 +29,7 @@ public class RestMiniGameEggDownHandView : MonoBehaviour {
 		if(needMove){
 			transform.localPosition=fromPos;
 		}
-		StartCoroutine(handDown());
+		StartCoroutine("handDown");
 	}
 
 	IEnumerator handDown(){
@@ -50,10 +50,10 @@ public class RestMiniGameEggDownHandView : MonoBehaviour {
 		if(needMove){
 			LeanTween.moveLocal ( gameObject,toPos,moveTime).setOnComplete (()=>{
 				transform.localPosition=fromPos;				
-				StartCoroutine(handDown());		
+				StartCoroutine("handDown");		
 			});
 		}else{			
-		    StartCoroutine(handDown());
+		    StartCoroutine("handDown");
 		}
 	}
 
@@ -73,8 +73,8 @@ public class RestMiniGameEggDownHandView : MonoBehaviour {
 	}
 
     /// <summary>
-    /// clickImage is cleared here but set only in the inspector, so the click effect no longer
-    /// plays after the first disable.
+    /// clickImage is set only in the inspector, so it is kept for the next enable; the hint loop
+    /// (each pass a fresh coroutine, started by name) is stopped by name.
     /// </summary>
     void OnDisable(){
 		if ( clickImage != null ) {
@@ -82,7 +82,6 @@ public class RestMiniGameEggDownHandView : MonoBehaviour {
 			clickImage.gameObject.SetActive (false);
 		}
 		LeanTween.cancel ( gameObject );
-		StopCoroutine(handDown());
-		clickImage = null;
+		StopCoroutine("handDown");
     }
 }

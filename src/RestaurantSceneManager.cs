@@ -63,7 +63,7 @@ public class RestaurantSceneManager : GameSceneManagerBase
         eatIndex = Random.Range(0, EAT_RANDOM_TYPE.Length);
 
         StartCoroutine(InitCharacter());
-        StartCoroutine(PlayIdle());
+        StartCoroutine("PlayIdle");
     }
 
     IEnumerator InitCharacter()
@@ -131,10 +131,10 @@ public class RestaurantSceneManager : GameSceneManagerBase
     protected override void PlayEnd(GameSceneID pSceneId)
     {
 		base.PlayEnd(pSceneId);
-        // StopCoroutine with a fresh enumerator does not match the running instance, so the idle
-        // loop is halted by crt_score and isPlaingIdle state rather than by this call.
-        StopCoroutine(PlayIdle());
-        StopCoroutine(doMoveCatalog());
+        // The idle loop and the catalog moves are started by name, so these calls stop the running
+        // ones before the animator controller and the catalog are cleared below.
+        StopCoroutine("PlayIdle");
+        StopCoroutine("doMoveCatalog");
         isPlaingIdle = false;
 
         if (nextButton != null)
@@ -173,6 +173,7 @@ public class RestaurantSceneManager : GameSceneManagerBase
                 Destroy(gameData.restaurantJuiceCup);
                 Destroy(gameData.restaurantJuiceStraw);
                 Destroy(gameData.restaurantJuiceFruit);
+                Destroy(gameData.restaurantJuiceYinying);
                 gameData.SaladTypeRecords.Clear();
                 ShowOrHideCatalog(true);
                 btnBack.SetActive(false);
@@ -204,7 +205,7 @@ public class RestaurantSceneManager : GameSceneManagerBase
                     charaterAnimator.Play("look");
                 }
             }
-            StartCoroutine(PlayIdle());
+            StartCoroutine("PlayIdle");
         }
     }
 
@@ -509,13 +510,15 @@ public class RestaurantSceneManager : GameSceneManagerBase
         yield return new WaitForSeconds(6);
         bubble.SetActive(false);
         yield return new WaitForSeconds(3);
-        StartCoroutine(ShowBubble());
+        StartCoroutine("ShowBubble");
     }
 
     void changeNextButton(string _str)
     {
-        // Started on every popup close, so repeated closes run several overlapping bubble loops.
-        StartCoroutine(ShowBubble());
+        // Started afresh on every popup close; it runs by name, so the loop already running is
+        // stopped first and repeated closes never overlap loops.
+        StopCoroutine("ShowBubble");
+        StartCoroutine("ShowBubble");
         // A full-version purchase keeps the default bubble and next-scene target.
         if (GameMainController.Instance.IsPurchased(GameProductId.FullVersion))
         {
@@ -561,7 +564,7 @@ public class RestaurantSceneManager : GameSceneManagerBase
     void ShowOrHideCatalog(bool isShow)
     {
         isShowCatalog = isShow;
-        StartCoroutine(doMoveCatalog());
+        StartCoroutine("doMoveCatalog");
     }
 
     /// <summary>
