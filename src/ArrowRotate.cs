@@ -19,7 +19,8 @@ public class ArrowRotate : MonoBehaviour {
 	public bool stopAfterADuration = false;
 
 	void Update() {
-		// moveNum below 1 means repeat forever; otherwise stop after moveNum counted passes.
+		// moveNum below 1 means repeat forever; otherwise stop after moveNum counted passes, hiding
+		// once the last pass has run its time.
 		if (moveNum < 1 || curMoveNum < moveNum) {
 			if (timeCount < Time.time) {
 				timeCount = Time.time + timeDuration;
@@ -32,18 +33,15 @@ public class ArrowRotate : MonoBehaviour {
 				color.a = 1;
 				LeanTween.color (targetImage.GetComponent<RectTransform> (), color, timeDuration).setOnComplete(StopEffect);
 
-				// curMoveNum counts only every other pass, so moveNum 3 plays about five or six
-				// passes before hiding.
+				// curMoveNum counts only every other pass, so moveNum 3 plays five passes before
+				// hiding.
 				if (changePos) {
 					curMoveNum ++;
 				}
 				changePos = !changePos;
-
-				// Hiding here cuts off the tween just started on this pass.
-				if (curMoveNum >= moveNum) {
-					gameObject.SetActive(false);
-				}
 			}
+		} else if (timeCount < Time.time) {
+			gameObject.SetActive(false);
 		}
 	}
 	/// <summary>

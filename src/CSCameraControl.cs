@@ -101,6 +101,10 @@ public class CSCameraControl : GameView {
         {
             time += 0.4f;
         }
+        if (index == 0)
+        {
+            neck = GameObject.Find("Bip001 RThighTwist").gameObject;
+        }
         if (index == 1)
         {
             neck = GameObject.Find("Bip001 Spine2").gameObject;

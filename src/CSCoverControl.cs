@@ -63,22 +63,31 @@ public class CSCoverControl : GameView
     {
 
         // Covers 01 to 03 map to indices 0 to 2 in both arrays, so both arrays must keep the same
-        // order. Other IDs leave the current cover unchanged.
+        // order. Other IDs leave the current cover unchanged; an unassigned cover image is skipped.
         switch (ID)
         {
             case CoverPhotoID.CS_Cover_01:
-                m_SelectedCover.sprite = m_PhotoCoverArray[0];
+                if (m_SelectedCover != null)
+                {
+                    m_SelectedCover.sprite = m_PhotoCoverArray[0];
+                }
                 // Renderer.material gives this renderer its own material instance, so other
                 // renderers sharing the material keep their texture.
                 photo_bg.material.mainTexture = m_PhotoBG[0];
                 break;
             case CoverPhotoID.CS_Cover_02:
-                m_SelectedCover.sprite = m_PhotoCoverArray[1];
+                if (m_SelectedCover != null)
+                {
+                    m_SelectedCover.sprite = m_PhotoCoverArray[1];
+                }
                 photo_bg.material.mainTexture = m_PhotoBG[1];
 
                 break;
             case CoverPhotoID.CS_Cover_03:
-                m_SelectedCover.sprite = m_PhotoCoverArray[2];
+                if (m_SelectedCover != null)
+                {
+                    m_SelectedCover.sprite = m_PhotoCoverArray[2];
+                }
                 photo_bg.material.mainTexture = m_PhotoBG[2];
 
                 break;

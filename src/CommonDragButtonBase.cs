@@ -172,10 +172,10 @@ public abstract class CommonDragButtonBase : GameView, IPointerClickHandler, IBe
         {
             return;
         }
-        InDrag = true;
-        // The press scale is dropped once the drag starts, and InDrag is set first, so without
-        // this the 1.1 scale would stay.
+        // The press scale is dropped and onPress(false) raised once the drag starts; this runs
+        // before InDrag is set, which would make OnButtonPress return early.
         OnButtonPress(false);
+        InDrag = true;
         SetTouchEnable(false);
     }
 

@@ -58,6 +58,11 @@ public class CoverShootPhotoView : TabTale.GameView {
 		// The true/false pair brackets the capture so listeners can change the scene only for the
 		// screenshot frame.
 		m_CoverShowSingal.Dispatch(true);
+		// A retake in the same slot frees the last shot's texture and sprite first.
+		if (m_ShotTexture != null) {
+			Destroy(m_Photo.sprite);
+			Destroy(m_ShotTexture);
+		}
 		m_ShotTexture = CCLoad.GetScreenShotWithWidth(580);
 		m_Photo.sprite = CCTool.TextureToSprite(m_ShotTexture);
 		byte[] bytes = m_ShotTexture.EncodeToPNG();

@@ -204,7 +204,8 @@ public class DesignDanceManagerView : GameView
         designDanceOkButton.GetComponent<Image>().raycastTarget = true;
         designDanceOkButton.transform.GetChild(0).GetChild(0).localScale = Vector3.zero;
         // The button starts at zero scale so the elastic tween grows it in from nothing. This runs
-        // again every time the check passes.
+        // again every time the check passes, so the tweens of the last pass are stopped first.
+        LeanTween.cancel(designDanceOkButton);
         designDanceOkButton.transform.localScale = Vector3.zero;
 
         GameObject pParticleEffect = Instantiate(particleEffect) as GameObject;

@@ -425,6 +425,11 @@ public class DesignDanceSkillItemView : GameView, IEventSystemHandler, IBeginDra
 
             if(useRankLock)
             {
+                rankLock = true;
+                if (rankLockUI != null)
+                {
+                    rankLockUI.SetActive(true);
+                }
                 return;
             }
 

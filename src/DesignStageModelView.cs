@@ -37,13 +37,13 @@ public class DesignStageModelView : GameView
     {
         base.OnRegister();
 
-        // Falls back to the first child and records its scale; an assigned targetModelObj leaves
-        // recordScale at zero.
+        // Falls back to the first child; the model's scale is recorded for the models that replace
+        // it.
         if (targetModelObj == null && transform.GetChild(0) != null)
         {
             targetModelObj = transform.GetChild(0).gameObject;
-            recordScale = targetModelObj.transform.localScale;
         }
+        recordScale = targetModelObj.transform.localScale;
         // Each slot registers its current model name once on registration.
         gameData.listDesignStageData.Add(targetModelObj.name);
         gameData.curDanceItemSelectSignal.AddListener(ProcessItemSelectEvent);

@@ -27,6 +27,8 @@ public class GameAnimtorController : GameView {
 	public bool isCrew = false;
 	private bool playAudio = false;
 	private string mCurAnimName = "";
+	private int mLastAnimHash;
+	private float mLastAnimTime = -1f;
 
 	protected override void OnRegister() { 
 		base.OnRegister();
@@ -119,9 +121,13 @@ public class GameAnimtorController : GameView {
 			return;
 
 		AnimatorStateInfo anim = characterAnimator.GetCurrentAnimatorStateInfo(0);
-		// Only the first 1% of a state's cycle may start audio, so a clip starts once per loop and
-		// not on every frame the state is current.
-		if (anim.normalizedTime > 0.01f) {
+		// Only the first frame of a state's cycle (a new state, a restart, or a new loop: the whole
+		// part of normalizedTime counts the loops) may start audio, and only inside the cycle's
+		// first 1%, so a clip starts once per loop and not on every frame the state is current.
+		bool newCycle = anim.fullPathHash != mLastAnimHash || anim.normalizedTime < mLastAnimTime || (int)anim.normalizedTime != (int)mLastAnimTime;
+		mLastAnimHash = anim.fullPathHash;
+		mLastAnimTime = anim.normalizedTime;
+		if (!newCycle || anim.normalizedTime % 1f > 0.01f) {
 			return;
 		}
 
@@ -195,7 +201,7 @@ public class GameAnimtorController : GameView {
 			characterAnimator.SetFloat ("Blend", blend);
 			characterAnimator.SetBool ("StartPose", true);
 			characterAnimator.SetBool ("ForceIdle", false);
-			if (characterAnimator.HasState(0, 1)) {
+			if (characterAnimator.HasState(0, Animator.StringToHash("Blend Tree"))) {
 				characterAnimator.Play ("Blend Tree", -1, 0);
 			}
 			playAudio = true;
@@ -206,7 +212,7 @@ public class GameAnimtorController : GameView {
 			blend = Mathf.Floor (UnityEngine.Random.Range (0f, 7f));
 			characterAnimator.SetFloat ("Blend", blend);
 			characterAnimator.SetBool ("StartPose", true);
-			if (characterAnimator.HasState(0, 1)) {
+			if (characterAnimator.HasState(0, Animator.StringToHash("Blend Tree"))) {
 				characterAnimator.Play ("Blend Tree", -1, 0);
 			}
 			playAudio = true;
@@ -217,7 +223,7 @@ public class GameAnimtorController : GameView {
 			blend = Mathf.Floor (UnityEngine.Random.Range (0f, 5f));
 			characterAnimator.SetFloat ("Blend", blend);
 			characterAnimator.SetBool ("StartPose", true);
-			if (characterAnimator.HasState(0, 1)) {
+			if (characterAnimator.HasState(0, Animator.StringToHash("Blend Tree"))) {
 				characterAnimator.Play ("Blend Tree", -1, 0);
 			}
 			playAudio = true;

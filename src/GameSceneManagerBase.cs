@@ -183,7 +183,7 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
     {
         // Only losing focus is recorded; regaining focus does nothing here.
         if (focus == false)
-            pluginManager.StartAppCloseFlurry(mainController.GetSceneIsLocked(curSceneId), curSceneId);
+            pluginManager.StartAppCloseFlurry(isSceneLocked, curSceneId);
     }
 
     void OnApplicationQuit()
@@ -193,7 +193,7 @@ public class GameSceneManagerBase : GameView, IBackButtonListener
 
     protected virtual void ProcessAppQuitEvent()
     {
-        pluginManager.StartAppCloseFlurry(mainController.GetSceneIsLocked(curSceneId), curSceneId);
+        pluginManager.StartAppCloseFlurry(isSceneLocked, curSceneId);
     }
 
     IEnumerator StartSceneDurationFlurry()

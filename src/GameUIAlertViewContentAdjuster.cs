@@ -37,6 +37,7 @@ public class GameUIAlertViewContentAdjuster : MonoBehaviour
         else
         {
             buttonTwo.text = pButtonTwo;
+            tButtonTwoTr.gameObject.SetActive(true);
 
             Vector3 tBtnPos = tButtonOneTr.localPosition;
             tBtnPos.x = -buttonOffsetX;

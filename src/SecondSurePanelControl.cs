@@ -19,6 +19,7 @@ public class SecondSurePanelControl : GameView, IBackButtonListener
     public System.Action<bool> HidePanelCallBackOnce;
 
     private bool mIsSelectSure;
+    private Coroutine mHideCoroutine;
     [Inject]
     public GameMainController m_MainCtrl { get; set; }
 
@@ -42,19 +43,22 @@ public class SecondSurePanelControl : GameView, IBackButtonListener
     }
     protected void OnSureButtonClick(CommonButtonBase button)
     {
+        // The first choice stands until the hide animation has ended.
+        if (mHideCoroutine != null) return;
         mIsSelectSure = true;
         HideDelectPanel();
     }
 
     protected void OnNotButtonClick(CommonButtonBase button)
     {
+        if (mHideCoroutine != null) return;
         mIsSelectSure = false;
         HideDelectPanel();
     }
 
     public void HideDelectPanel()
     {
-        StartCoroutine(HideAnim());
+        mHideCoroutine = StartCoroutine(HideAnim());
         // Unsubscribing at once means a back press during the hide animation no longer reaches
         // this panel.
         UnSubscribeFromBackButtonEvent();
@@ -68,6 +72,7 @@ public class SecondSurePanelControl : GameView, IBackButtonListener
         yield return new WaitForSeconds(0.3f);
         mMainPanel.SetActive(false);
         mMask.SetActive(false);
+        mHideCoroutine = null;
         if (HidePanelCallBackOnce != null)
         {
             HidePanelCallBackOnce(mIsSelectSure);

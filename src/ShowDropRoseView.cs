@@ -13,6 +13,7 @@ public class ShowDropRoseView : GameView
 	
 	public GameObject rosePrefab;
 	private bool isEffectShow = false;
+	private Coroutine roseCoroutine;
 	
 	///--调整位置用------
 	public float factor = 100f;
@@ -40,7 +41,10 @@ public class ShowDropRoseView : GameView
 		// that has a BoxCollider.
 		switch(pShow){
 			case 0:
-				StartCoroutine(StartPlayRoseEffect());
+				// A running spawner is stopped first, so only one spawns roses.
+				if (roseCoroutine != null)
+					StopCoroutine(roseCoroutine);
+				roseCoroutine = StartCoroutine(StartPlayRoseEffect());
 				break;
 			case 1:
 				isEffectShow = false;

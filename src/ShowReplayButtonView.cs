@@ -54,6 +54,7 @@ public class ShowReplayButtonView : GameView,IPointerClickHandler,IPointerDownHa
 	protected override void OnUnRegister ()
 	{
 		TallenorSignals.refreshButtonRvSignal.RemoveListener(InitLoackStatus);
+		rewardAdResultSignal.RemoveListener(RewardResultEvent);
 		base.OnUnRegister ();
 	}
 

@@ -22,7 +22,6 @@ public static partial class HostTables
             GameHost.Set(bg, "targetDanceStep", DanceStep.DesignStage);
             GameHost.Set(bg, "selfCategoryName", "bg");
             bg.targetModelObj = Child(bg.gameObject, "bg_01"); // the slot's first child, at its scale
-            GameHost.Set(bg, "recordScale", Vector3.one);
             GameHost.Set(Child(stage, "Particle_Star_1", typeof(PlayDanceParticleEffectView), typeof(ParticleSystem)).GetComponent<PlayDanceParticleEffectView>(), "targetDanceStep", DanceStep.PlayDance);
             GameHost.Set(Child(stage, "Shadow_Light_1", typeof(PlayDanceShadowEffectView)).GetComponent<PlayDanceShadowEffectView>(), "targetDanceStep", DanceStep.PlayDance);
             Child(Child(stage, "Roses"), "Drop", typeof(ShowDropRoseView));

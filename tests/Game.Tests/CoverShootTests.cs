@@ -43,6 +43,18 @@ public class CoverShootTests
     }
 
     [Fact]
+    public void WithoutTheOptionalCoverImageTheBackdropStillFollowsThePick()
+    {
+        GameRun.BootToMap(null, GameProductId.Photo);
+        GameRun.Do("wait 3", "button Map_CoverShot", "wait 4");
+        var cover = Object.FindObjectOfType<CSCoverControl>();
+        GameHost.Set(cover, "m_SelectedCover", null);
+        GameRun.Do("tap StartCover_03", "wait 2", "tap Photo_Photoshot", "wait 2");
+        Assert.Equal("cover_bg_03", cover.transform.Find("photo_bg").GetComponent<MeshRenderer>().material.mainTexture.name);
+        Assert.Single(Shots);
+    }
+
+    [Fact]
     public void SaveKeepsTheChosenPhotoInThePhoneFeedAndReturnsToTheMap()
     {
         ShootThree();
@@ -57,12 +69,22 @@ public class CoverShootTests
         Assert.All(Shots, f => Assert.Equal(chosen, f)); // the other two went with the scene
     }
 
+    // How straight the camera looks at the bone: 1 dead on.
+    static float Facing(string bone)
+    {
+        Transform camera = GameObject.Find("CoverCamera").transform;
+        return Vector3.Dot(camera.forward, (GameObject.Find(bone).transform.position - camera.position).normalized);
+    }
+
     [Fact]
     public void CloseStartsAnotherRoundAndNextLeavesForTheRestaurantDeletingTheShots()
     {
         ShootThree();
-        GameRun.Do("tap CS_Result_OK", "wait 1", "tap CS_Result_Close", "wait 2");
+        GameRun.Do("tap CS_Result_OK", "wait 1", "tap CS_Result_Close", "wait 4");
         Assert.Empty(Shots);
+        // Back to the full body framing, looking at the thigh again.
+        Assert.Equal(new Vector3(0f, 1f, -3f), GameObject.Find("CoverCamera").transform.localPosition);
+        Assert.True(Facing("Bip001 RThighTwist") > 0.999f && Facing("Bip001 RThighTwist") > Facing("Bip001 Neck"));
         Assert.NotNull(GameObject.Find("cover_start(Clone)"));
         GameRun.Do("tap StartCover_01", "wait 2", "tap Photo_Photoshot", "wait 2");
         Assert.Single(Shots);

@@ -34,6 +34,7 @@ public class ShowTests
         Assert.Null(GameObject.Find("DesignStageNext"));
         DesignStageAndRoutine();
         Assert.Equal("bg_02", GameObject.Find("BgSlot").transform.GetChild(0).name);
+        Assert.Equal(Vector3.one, GameObject.Find("BgSlot").transform.GetChild(0).localScale); // bg_01's scale
         Assert.Equal(new[] { 0, 1, 2, 3 }, Data.designDanceDataArray);
         Assert.True(GameObject.Find("DesignDanceOK").GetComponent<Image>().raycastTarget);
         GameRun.Do("tap DesignDanceOK", "wait 1", "tap " + Effects + "Particle_Star_1", "tap " + Effects + "Sound_Clap_1", "tap " + Effects + "Particle_Star_1");
@@ -85,6 +86,22 @@ public class ShowTests
         GameRun.Do(string.Format("drag Skill_1 {0} {1}", d.x, d.y));
         Assert.Equal(1, Data.designDanceDataArray[2]);
         Assert.Equal(-1, Data.designDanceDataArray[1]);
+    }
+
+    [Fact]
+    public void APriceUpdateOnAFullRoutineArmsTheOkButtonAgainFromNothing()
+    {
+        EnterShow();
+        DesignStageAndRoutine();
+        GameRun.Do("wait 2"); // the OK button pulses
+        Transform ok = GameObject.Find("DesignDanceOK").transform;
+        TallenorSignals.updatePriceSignal.Dispatch(); // as after a purchase or a restore
+        float least = 9f;
+        for (int i = 0; i < 15; i++) { EngineLoop.Step(); least = System.Math.Min(least, ok.localScale.x); }
+        Assert.True(least < 0.5f, least.ToString()); // it grows in again with no older pulse holding it up
+        GameRun.Do("wait 2");
+        Assert.InRange(ok.localScale.x, 1f, 1.1f);
+        Assert.True(ok.GetComponent<Image>().raycastTarget);
     }
 
     [Fact]

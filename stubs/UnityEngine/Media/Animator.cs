@@ -67,6 +67,8 @@ namespace UnityEngine
             return name.StartsWith("Base Layer.", StringComparison.Ordinal) ? name.Substring(11) : name;
         }
 
+        public static int StringToHash(string name) { return Hash(name); }
+
         internal static int Hash(string s)
         {
             unchecked
