@@ -315,8 +315,8 @@ UnityEngine.EventSystems.IBeginDragHandler,UnityEngine.EventSystems.IEndDragHand
 			if (Physics.Raycast (ray, out hitEyeLine)) 
 			{
 				
-				// Painting is cleared by hitting the eyes, the same as the eye categories.
-				if (hitEyeLine.transform.name == "EyeLeft" || hitEyeLine.transform.name == "EyeRight")
+				// Painting is cleared by hitting the eyes or, like the cheek its hint points to, the Chun box.
+				if (hitEyeLine.transform.name == "EyeLeft" || hitEyeLine.transform.name == "EyeRight" || hitEyeLine.transform.name == "Chun")
 				{
 					bool bRet = makeupController.mMakeupPaintingKit.HavePaint;
 					makeupController.mMakeupPaintingKit.ResetCurrentLayer();

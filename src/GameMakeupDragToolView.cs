@@ -112,10 +112,10 @@ public class GameMakeupDragToolView : GameView, IBeginDragHandler, IDragHandler,
         OrigParentPosition = transform.parent;
         uiCamera = GetComponentInParent<Camera>();
         TallenorSignals.InitMakeupDragToolViewSignal.AddListener(Init);
-        // The used-tools record starts empty each time this view registers.
-        // MakeupToolsRecordNameList is not reset here, but it is kept index-aligned with this list
-        // in OnEndDrag.
+        // The used-tools records start empty each time this view registers; OnEndDrag keeps the
+        // two lists index-aligned.
         gameData.MakeupToolsRecordList = new List<AssetCategoryType>();
+        gameData.MakeupToolsRecordNameList = new List<string>();
 
          // Every kit that exists is reset so a new session starts with no leftover paint.
          if (makeupController.mMakeupKit!=null)

@@ -103,6 +103,39 @@ public class MakeupTests
     }
 
     [Fact]
+    public void TheClearToolWipesFacePaintWhereItsHintPointsLikeTheCheek()
+    {
+        EnterMakeUp();
+        GameRun.Do("tap Makeup_Painting", "tap painting_002_1", "wait 1");
+        TallenorMakeupPaintKit kit = MVCSContext.firstContext.injectionBinder.GetInstance<GameMakeupController>().mMakeupPaintingKit;
+        Vector2 lips = OnScreen("Chun");
+        Stroke("DragToolButton", lips - LipstickTip * 0.875f); // the painting tool's tip is 140 units out
+        Assert.True(kit.HavePaint);
+        var wiped = new List<bool>();
+        System.Action<bool> onWiped = had => wiped.Add(had);
+        GameData.Instance.makeupClearItemFinihedSignal.AddListener(onWiped);
+
+        Stroke(ClearTool, lips - ClearTip);
+        GameData.Instance.makeupClearItemFinihedSignal.RemoveListener(onWiped);
+        Assert.Equal(new List<bool> { true }, wiped);
+        Assert.False(kit.HavePaint);
+    }
+
+    [Fact]
+    public void TheToolRecordsStartAfreshOnEachVisit()
+    {
+        ChooseLipstick();
+        Stroke("DragToolButton", OnScreen("Chun") - LipstickTip);
+        GameRun.Do("button BackHome");
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        GameRun.Enter(GameSceneID.MakeUp);
+        GameRun.Do("tap Makeup_Lipstick", "tap lipstick_002_1", "wait 1");
+        Stroke("DragToolButton", OnScreen("Chun") - LipstickTip);
+        Assert.Equal(new[] { AssetCategoryType.Makeup_Lipstick }, GameData.Instance.MakeupToolsRecordList);
+        Assert.Equal(new[] { "lipstick_002_1" }, GameData.Instance.MakeupToolsRecordNameList);
+    }
+
+    [Fact]
     public void TappingAnEyeColourPutsItOnAndTakesItOffButALockedOneOpensTheStore()
     {
         EnterMakeUp();
