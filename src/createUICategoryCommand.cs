@@ -85,10 +85,11 @@ public class CreateUICategoryCommand : Command
 		RectTransform gridTran = grideLayout_Category.GetComponent<RectTransform>();
 		// Total column height, e.g. 5 cells of 150 with spacing 20 gives 5*150+4*20 = 830.
 		float value = validLstData.Count * grideLayout_Category.cellSize.y + ( (validLstData.Count - 1)) * grideLayout_Category.spacing.y;
-		// Only taller than 700 stays scrollable; otherwise scrolling is disabled by clearing the
-		// content and height is fixed at 700.
+		// Only taller than 700 scrolls, with the grid as the content; otherwise scrolling is
+		// disabled by clearing the content and height is fixed at 700.
 		if (value > 700)
 		{
+			grideLayout_Category.GetComponentInParent<ScrollRect>().content = gridTran;
 			gridTran.SetHeight(value);
 			Vector3 pos = Vector3.down * gridTran.GetHeight() * 1.5f;
 			gridTran.localPosition = pos;

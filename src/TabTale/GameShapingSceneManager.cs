@@ -317,10 +317,7 @@ namespace TabTale
                 }
             }
             // set accessory visiable is false
-            if (dressController.mCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Hairdeco) != null)
-            {
-                glass = dressController.mCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Hairdeco);
-            }
+            glass = dressController.mCharacterController.GetDressupStatusRef(AssetCategoryType.Dressup_Hairdeco);
             if (glass != null)
             {
                 foreach (SkinnedMeshRenderer render in glass.targetSMRs)

@@ -136,6 +136,19 @@ public class MakeupTests
     }
 
     [Fact]
+    public void TheCategoryListScrollsAgainWhenALongListFollowsAShortOne()
+    {
+        EnterMakeUp();
+        Transform grid = GameObject.Find("Gride_BigCategory").transform;
+        UnityEngine.UI.ScrollRect scroll = grid.GetComponentInParent<UnityEngine.UI.ScrollRect>();
+        CreateUICategorySignal build = Object.FindObjectOfType<TabTale.GameMakeupSceneManager>().createUICategorySignal;
+        build.Dispatch(GameSceneID.Dress); // six buttons fit in 700 units
+        Assert.Null(scroll.content);
+        build.Dispatch(GameSceneID.MakeUp); // eight do not
+        Assert.Same(grid, scroll.content);
+    }
+
+    [Fact]
     public void TappingAnEyeColourPutsItOnAndTakesItOffButALockedOneOpensTheStore()
     {
         EnterMakeUp();

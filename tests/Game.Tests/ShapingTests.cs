@@ -43,6 +43,21 @@ public class ShapingTests
     }
 
     [Fact]
+    public void GlassesWithoutAHairDecorationLeaveTheHairShownAfterFaceDesign()
+    {
+        GameRun.BootToMap();
+        GameCharacterController character = GamePlayerDressController.Instance.mCharacterController;
+        character.RequestNewClothByClothAssetData(new TallenorAssetData { targetAssetId = "glasses_001", targetCategoryType = AssetCategoryType.Dressup_Glasses });
+        GameRun.Enter(GameSceneID.Shaping);
+        GameRun.Do("button BackHome");
+        GameRun.RunUntil(() => SceneLoader.CurrentScene == "Map" && GameMainController.Instance.SceneTranstionFinished, 10f);
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        character = GamePlayerDressController.Instance.mCharacterController;
+        Assert.True(character.GetDressupStatusRef(AssetCategoryType.HairSalon_Hair).targetSMRs[0].enabled);
+        Assert.True(character.GetDressupStatusRef(AssetCategoryType.Dressup_Glasses).targetSMRs[0].enabled);
+    }
+
+    [Fact]
     public void ALockedFaceItemWantsAVideoAndAClosedRenameKeepsTheName()
     {
         EnterShaping();
