@@ -432,7 +432,10 @@ public class ClinicSceneManager:GameSceneManagerBase{
 				yield return new WaitForSeconds(animatorInfo.length);
 				charaterAnimator.SetBool("IsPlayAin",true);
 			}
-			StartCoroutine("PlayIdleAnima");
+			// As in the other branch, the win keeps its end pose.
+			if (itemCompleteCount != GameGenerateItemValue.Count) {
+				StartCoroutine("PlayIdleAnima");
+			}
 		}
 		
 	}
@@ -574,7 +577,7 @@ public class ClinicSceneManager:GameSceneManagerBase{
 		nextBtnPar.Play ();
 		// After the elastic pop-in, PingpongAnim makes the button pulse indefinitely.
 		LeanTween.scale (nextButton, Vector3.one * 1.0f, 1.0f).setEase (LeanTweenType.easeOutElastic).setOnComplete (PingpongAnim);
-		StartCoroutine (ShowBubble ());
+		StartCoroutine ("ShowBubble");
 		StartCoroutine (showResult ());
 	}
 
@@ -588,7 +591,7 @@ public class ClinicSceneManager:GameSceneManagerBase{
 		bubble.SetActive (false);
 		yield return new WaitForSeconds (3.0f);
 		// Cycle: 1 s pop-in, 6 s of pulsing, 3 s hidden, then repeat.
-		StartCoroutine (ShowBubble());
+		StartCoroutine ("ShowBubble");
 	}
 	
 	private void PingpongAnim(){
@@ -627,7 +630,7 @@ public class ClinicSceneManager:GameSceneManagerBase{
 		if(nextButton!=null){
 			LeanTween.cancel (nextButton);
 		}
-		StopCoroutine(ShowBubble());
+		StopCoroutine("ShowBubble");
 	}
 
 }

@@ -44,6 +44,8 @@ public class GameMakeupClickItemView: TabTale.GameView,UnityEngine.EventSystems.
 	private bool mIsUnlocked = true;
 	private bool mIsRvReady = false;
 	private bool mIsSelect = false;
+	// This button's own copy of a colour-changeable icon material.
+	private Material iconMaterial;
 	public  GameObject mLockekObj;
 	public  GameObject mGetFreeObj;
 	public  GameObject mSelectObj;
@@ -86,6 +88,9 @@ public class GameMakeupClickItemView: TabTale.GameView,UnityEngine.EventSystems.
 		TallenorSignals.InitUICategoryItemButtonSignal.RemoveListener (Init);
 		TallenorSignals.UICategoryItemButtonSelectSignal.RemoveListener (ItemButtonSelectedEvent);
 		TallenorSignals.refreshButtonRvSignal.RemoveListener (InitLoackStatus);
+		rewardAdResultSignal.RemoveListener (RewardResultEvent);
+		if (iconMaterial != null)
+			Destroy (iconMaterial);
 	}
 	
 	/// <summary>
@@ -143,9 +148,9 @@ public class GameMakeupClickItemView: TabTale.GameView,UnityEngine.EventSystems.
 		// shared asset. The image is sized to the _MainTex texture.
 		if (this.makeupAssetData.AssetsHolder.iconChangeColor)
 		{
-			//只有这个地方加载了Material，使用完之后没有清理
+			// The copy is destroyed with the button (OnUnRegister).
 			Material NewMaterial = Resources.Load (iconPath, typeof(Material)) as Material;
-			NewMaterial = Instantiate (NewMaterial);
+			NewMaterial = iconMaterial = Instantiate (NewMaterial);
 			this.mTargetImage.material = NewMaterial;
 			Vector2 imageSize = new Vector2 (NewMaterial.GetTexture ("_MainTex").width, NewMaterial.GetTexture ("_MainTex").height);
 			TabTale.RectTransformExtensions.SetSize (this.mTargetImage.GetComponent<RectTransform> (), imageSize);

@@ -22,6 +22,8 @@ public class GameMakeupGesture : MonoBehaviour
 	/// </summary>
 	public void showGesture(Vector3 endPos){
         transform.GetComponent<Image>().enabled = true;
+        if (gestureRoutine != null)
+            StopCoroutine(gestureRoutine);
 		gestureRoutine = StartCoroutine(gesture(endPos));
 	}
     public void stopC()

@@ -102,6 +102,7 @@ public class GameMakeupPaintingItemView : GameView,IBeginDragHandler,IDragHandle
         base.OnUnRegister();
         TallenorSignals.InitUICategoryItemButtonSignal.RemoveListener(Init);
         TallenorSignals.refreshButtonRvSignal.RemoveListener(InitLoackStatus);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
     }
     /// <summary>
     /// The lock type comes from the item's position in its list, not from the asset data. Index 0
@@ -427,6 +428,7 @@ public class GameMakeupPaintingItemView : GameView,IBeginDragHandler,IDragHandle
         {
             mTargetImage.enabled = true;
         }
+        this.mTargetImage.transform.localScale = this.scale;
         dragDir =  DragDirection.None;
         scrollRect.movementType = ScrollRect.MovementType.Elastic;
     }

@@ -399,7 +399,7 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
 			break;
 		case ContinuousGesturePhase.Ended:
-			if (!isDragCharacter)
+			if (!isUGUITouched && !isDragCharacter)
 			{
 				// Vector3.back marks the end of a tool drag for MoveModelByPosSignal listeners.
 				TallenorSignals.MoveModelByPosSignal.Dispatch(dragHitObj, Vector3.back);
@@ -488,14 +488,16 @@ public class GameSpaSceneManager : GameSceneManagerBase
 
         yield return new WaitForSeconds(3f); 
         // Repeats every 10 seconds (1 + 6 + 3) for as long as this object lives; each popup close
-        // starts another loop.
-        StartCoroutine(ShowBubble());
+        // starts the loop afresh in place of the running one.
+        StartCoroutine("ShowBubble");
         
     }
 	
     private void changeNextButton(string _str)
     {
-        StartCoroutine(ShowBubble());
+        StopCoroutine("ShowBubble");
+        LeanTween.cancel(bubble);
+        StartCoroutine("ShowBubble");
 
 		// Full-version owners keep the default next scene and bubble.
 		if(GameMainController.Instance.IsPurchased(GameProductId.FullVersion))

@@ -29,7 +29,7 @@ public class GameSpaSetupCommand : strange.extensions.command.impl.Command
 		{
 			// The face mesh is the first skinned renderer whose material has _DetailTex3; if none
 			// has it, lDetailObj stays null and the next line throws.
-			if (lSMR.material.HasProperty("_DetailTex3"))
+			if (lSMR.sharedMaterials[0].HasProperty("_DetailTex3"))
 			{
 				lDetailObj = lSMR.gameObject;
 				break;

@@ -51,6 +51,7 @@ public class HairSalonItemView : GameView, IPointerClickHandler,IPointerDownHand
 		Resources.UnloadUnusedAssets ();
 		TallenorSignals.refreshButtonRvSignal.RemoveListener (InitLock);
 		TallenorSignals.SalonSelectItemSignal.RemoveListener(changeSelectHandler);
+		rewardAdResultSignal.RemoveListener(RewardResultEvent);
 		base.OnUnRegister ();
 	}
 

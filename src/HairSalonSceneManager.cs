@@ -139,8 +139,8 @@ public class HairSalonSceneManager : GameSceneManagerBase
 			// Without a dye step, the character returns to the original hair id.
 			characterController.RequestNewClothByDesign (originalHairId, false);
 		}
-		StopCoroutine (PlayCharacterAnimation (false));
-		StopCoroutine (PlayIdleAnima ());
+		StopCoroutine ("PlayCharacterAnimation");
+		StopCoroutine ("PlayIdleAnima");
 		characterAnimator.runtimeAnimatorController = null;
 		targetAnimatorController = null;
 
@@ -296,14 +296,14 @@ public class HairSalonSceneManager : GameSceneManagerBase
 				isHairColor = true;
 				ChangeChangeNextItem (true);
 			} else {
-				StartCoroutine (PlayCharacterAnimation (false));
+				StartCoroutine ("PlayCharacterAnimation", false);
 			}
 		} else {
 			if (!isHairType && !IsMoving) {
 				isHairType = true;
 				ChangeChangeNextItem (true);
 			} else {
-				StartCoroutine (PlayCharacterAnimation (false));
+				StartCoroutine ("PlayCharacterAnimation", false);
 			}
 		}
 		StartCoroutine (PlayParicleEffect ());
@@ -403,9 +403,8 @@ public class HairSalonSceneManager : GameSceneManagerBase
 	/// <returns>The character animation.</returns>
 	private IEnumerator PlayCharacterAnimation(bool isChangeItem)
 	{
-		// Idle looping resumes on its own only in the first three steps; later steps restart it
-		// after their animation.
-		isPlayingIdle = currStepIndex <= 2;
+		// The idle loop stops for the reaction and each step restarts it after its animation.
+		isPlayingIdle = false;
 		StopCoroutine ("PlayIdleAnima");
 		// From step 4 on, advancing starts right away instead of waiting for the animation, as at
 		// line 673.
@@ -415,6 +414,7 @@ public class HairSalonSceneManager : GameSceneManagerBase
 		if (currStepIndex <= 2) {
 			characterAnimator.Play (SmileAniName, 0, 0f);
 			yield return new WaitForSeconds (2f);
+			PlayIdleAnim (true);
 		} else if (currStepIndex < StepsUIs.Length - 1 && currStepIndex > 2) {
 			// Gives 1 or 2, picking one of the two mirror animations with its own length.
 			int random = UnityEngine.Random.Range (1, 3);
@@ -467,7 +467,7 @@ public class HairSalonSceneManager : GameSceneManagerBase
 				mainController.SetHairSalonAchievements (1);
 			}
 			TallenorSignals.GenerateStarSingal.Dispatch (GameGenerateItemCount[(GameSalonItemId)currStepIndex], GameGenerateItemValue[(GameSalonItemId)currStepIndex]);
-			StartCoroutine (PlayCharacterAnimation (isChangeItem));
+			StartCoroutine ("PlayCharacterAnimation", isChangeItem);
 		}
 	}
 
@@ -582,7 +582,7 @@ public class HairSalonSceneManager : GameSceneManagerBase
         yield return new WaitForSeconds(6f);
         bubble.SetActive(false);
         yield return new WaitForSeconds(3f);
-        StartCoroutine(ShowBubble());
+        StartCoroutine("ShowBubble");
     }
 
     private bool IsMoving;
@@ -600,7 +600,10 @@ public class HairSalonSceneManager : GameSceneManagerBase
 
 	private void changeNextButton(string _str)
     {
-        StartCoroutine(ShowBubble());
+        // A later popup close restarts the loop in place of the running one.
+        StopCoroutine("ShowBubble");
+        LeanTween.cancel(bubble);
+        StartCoroutine("ShowBubble");
 
         // The full version skips the switch to the show scene hint, though the bubble still shows.
         if (GameMainController.Instance.IsPurchased(GameProductId.FullVersion))

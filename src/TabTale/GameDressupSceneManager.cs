@@ -877,8 +877,8 @@ namespace TabTale
 		} 
 
 		/// <summary>
-		/// Cycle: 1 s pop-in, a 6 s pulse, then hidden for 3 s, and it starts again. Each call
-		/// starts a new endless cycle.
+		/// Cycle: 1 s pop-in, a 6 s pulse, then hidden for 3 s, and it starts again. Started by
+		/// name, so a popup close can restart it in place of the running cycle.
 		/// </summary>
 		IEnumerator ShowBubble(){
 			bubble.SetActive(true);
@@ -889,12 +889,14 @@ namespace TabTale
 			yield return new WaitForSeconds(6f); 
 			bubble.SetActive(false);
 			yield return new WaitForSeconds(3f);
-			StartCoroutine(ShowBubble());
+			StartCoroutine("ShowBubble");
 		}
 
 		private void changeNextButton(string _str){
 			if(mainController.isGuideOver){
-				StartCoroutine(ShowBubble());
+				StopCoroutine("ShowBubble");
+				LeanTween.cancel(bubble);
+				StartCoroutine("ShowBubble");
 			}
 			// After the full-version purchase, the next button's target is not redirected.
 			if (GameMainController.Instance.IsPurchased(GameProductId.FullVersion)) {
