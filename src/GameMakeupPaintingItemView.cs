@@ -28,6 +28,8 @@ public class GameMakeupPaintingItemView : GameView,IBeginDragHandler,IDragHandle
     private bool rankLock = false;
 
     private Vector3 scale;
+    // This button's own copy of a colour-changeable icon material.
+    private Material iconMaterial;
     private EventSystem eventsys;
     /// <summary>
     /// Angle in degrees from the horizontal above which a drag counts as vertical. With 60, a move
@@ -103,6 +105,8 @@ public class GameMakeupPaintingItemView : GameView,IBeginDragHandler,IDragHandle
         TallenorSignals.InitUICategoryItemButtonSignal.RemoveListener(Init);
         TallenorSignals.refreshButtonRvSignal.RemoveListener(InitLoackStatus);
         rewardAdResultSignal.RemoveListener(RewardResultEvent);
+        if (iconMaterial != null)
+            Destroy(iconMaterial);
     }
     /// <summary>
     /// The lock type comes from the item's position in its list, not from the asset data. Index 0
@@ -159,8 +163,8 @@ public class GameMakeupPaintingItemView : GameView,IBeginDragHandler,IDragHandle
         {
             Material material = Resources.Load(path, typeof(Material)) as Material;
             // Instantiating gives each button its own material copy, so icons that change colour
-            // don't share one material.
-            material = Instantiate(material);
+            // don't share one material; OnUnRegister destroys it.
+            material = iconMaterial = Instantiate(material);
             mTargetImage.material = material;
             Vector2 iconSizeTmp = new Vector2(material.GetTexture("_MainTex").width, material.GetTexture("_MainTex").height);
             this.mTargetImage.GetComponent<RectTransform>().SetSize(iconSizeTmp);
