@@ -72,7 +72,7 @@ public class RequestPickImageByAlbumCommand : strange.extensions.command.impl.Co
         }
 
         // The result is dispatched on every path. targetImagePath is empty when permission is
-        // denied or the pick is cancelled.
+        // denied, the pick is cancelled or the picked file cannot be read.
         tallenorAssetData.targetCategoryType = AssetCategoryType.Photo_AlbumImage;
         tallenorAssetData.targetIconPaths = new string[]{targetImagePath};
 
@@ -93,6 +93,14 @@ public class RequestPickImageByAlbumCommand : strange.extensions.command.impl.Co
         mProcessResult = ProcessResult.ProcessSucceed;
 
        var imageTexture = EtceteraAndroid.textureFromFileAtPath(targetImagePath);
+        // A file that cannot be read as a texture fails the pick: nothing is written and the
+        // result goes out with an empty path.
+        if (imageTexture == null)
+        {
+            targetImagePath = string.Empty;
+            mProcessResult = ProcessResult.ProcessFailed;
+            return;
+        }
 
         //save image and change path
         targetImagePath = Application.persistentDataPath + "/albumtexture_" + pluginManager.curAlbumImageIndex.ToString() + ".png";

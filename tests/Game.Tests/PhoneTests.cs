@@ -87,4 +87,25 @@ public class PhoneTests
         Assert.Equal("shot_1.png", Feed.GetItems()[0].imageUrl);
         Assert.True(File.Exists(Path.Combine(data, "shot_1.png")));
     }
+
+    [Fact]
+    public void AnAlbumPickThatCannotBeReadAnswersWithAnEmptyPathAndWritesNothing()
+    {
+        string data = GameRun.BootToMap();
+        // Off Android the command picks its own test image: here it is missing.
+        File.Delete(Application.dataPath + "/TallenorCommon/CommonTools/Textures/texture_loading_indicator.png");
+        var answers = new System.Collections.Generic.List<string>();
+        Get<ResultPickImageByAlbumSignal>().AddListener(d => answers.Add(d.targetIconPaths[0]));
+        // The system grants at random off Android: with this seed some of the tries are granted.
+        GameRun.Seed(1);
+        for (int i = 0; i < 4; i++)
+        {
+            GameRun.Record.PermissionRequestFlag = 0;
+            Get<RequestPickImageByAlbumSignal>().Dispatch();
+            GameRun.Do("wait 3");
+        }
+
+        Assert.Equal(new[] { "", "", "", "" }, answers);
+        Assert.Empty(Directory.GetFiles(data, "albumtexture_*"));
+    }
 }
