@@ -347,7 +347,7 @@ public class GameGiftView : GameView,IPointerClickHandler,IBackButtonListener
 			{
 				if (recordStateModel.fansValue < (int)ScoreList [i])
 				{
-					recordStateModel.lastLevelPoint = recordStateModel.currentLevelPoint;
+					recordStateModel.lastLevelPoint = (int)ScoreList [i - 1];
 					recordStateModel.currentLevelPoint = (int)ScoreList [i];
 					recordStateModel.lastLevel = recordStateModel.levelValue;
 					recordStateModel.levelValue = i;
@@ -362,7 +362,7 @@ public class GameGiftView : GameView,IPointerClickHandler,IBackButtonListener
 					if(recordStateModel.levelValue == 16)
 						return;
 
-					recordStateModel.lastLevelPoint = recordStateModel.currentLevelPoint;
+					recordStateModel.lastLevelPoint = (int)ScoreList [ScoreList.Count - 1];
 					recordStateModel.currentLevelPoint = 49350;
 					recordStateModel.lastLevel = recordStateModel.levelValue;
 					recordStateModel.levelValue = 16;

@@ -255,7 +255,7 @@ public class MobileGiftPanelManager : GameView,IBackButtonListener
                 
                 if(recordStateModel.fansValue < (int)ScoreList[i])
                 {
-                    recordStateModel.lastLevelPoint = recordStateModel.currentLevelPoint;
+                    recordStateModel.lastLevelPoint = (int)ScoreList[i - 1];
                     recordStateModel.currentLevelPoint = (int)ScoreList[i];
                     recordStateModel.lastLevel = recordStateModel.levelValue;
                     recordStateModel.levelValue = i;
@@ -270,7 +270,7 @@ public class MobileGiftPanelManager : GameView,IBackButtonListener
                     {
                         return;
                     }
-                    recordStateModel.lastLevelPoint = recordStateModel.currentLevelPoint;
+                    recordStateModel.lastLevelPoint = (int)ScoreList[ScoreList.Count - 1];
                     recordStateModel.currentLevelPoint = 49350;
                     recordStateModel.lastLevel = recordStateModel.levelValue;
                     recordStateModel.levelValue = 16;

@@ -84,4 +84,25 @@ public class RewardsTests
         Assert.True(levelUp);
     }
 
+    [Fact]
+    public void FansPastTwoThresholdsTakeTheThresholdJustBelowTheNewLevelAsTheLowerBound()
+    {
+        // 5000 fans, past two thresholds, at level 1 (goal 380): the reward's 5-10 fans stay below
+        // 5150, so level 3.
+        EnterDressAfterGuide(5000, 1, 0, 380);
+
+        for (int i = 0; i < 3; i++) TallenorSignals.GenerateStarSingal.Dispatch(3, 35);
+        Assert.True(GameRun.RunUntil(() => Find("Gift(Clone)") != null, 15f));
+
+        Assert.Equal(3, GameRun.Record.levelValue);
+        Assert.Equal(5150, GameRun.Record.currentLevelPoint);
+        Assert.Equal(2400, GameRun.Record.lastLevelPoint);
+
+        // From level 14 (goal 38100) past the list's last threshold: level 16 above 48350.
+        EnterDressAfterGuide(48400, 14, 31950, 38100);
+        for (int i = 0; i < 3; i++) TallenorSignals.GenerateStarSingal.Dispatch(3, 35);
+        Assert.True(GameRun.RunUntil(() => Find("Gift(Clone)") != null, 15f));
+        Assert.Equal(16, GameRun.Record.levelValue);
+        Assert.Equal(48350, GameRun.Record.lastLevelPoint);
+    }
 }
