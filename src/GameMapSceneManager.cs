@@ -673,9 +673,6 @@ public class GameMapSceneManager : GameSceneManagerBase
         mapBuildingParent.transform.position = new Vector3(posX, mapBuildingParent.transform.position.y, mapBuildingParent.transform.position.z);
 
         isCanDrag = true;
-        // Map buttons are enabled again after every drag step. SetButtonState(false) in the drag
-        // handler turns them off only when buttonState is true.
-        SetButtonState(true);
     }
 
     /// <summary>
@@ -713,6 +710,9 @@ public class GameMapSceneManager : GameSceneManagerBase
         {
             LeanTween.moveX(mapBuildingParent, recordPos.x + leftDis, 0.2f).setEase(LeanTweenType.easeOutQuad);
         }
+        // Map buttons, turned off by the drag's first step, come back once the drag has coasted
+        // out, so the finger's release over a venue doesn't open it.
+        SetButtonState(true);
     }
 
     void SetButtonState(bool State)

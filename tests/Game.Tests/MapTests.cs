@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using TabTale;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -36,6 +37,37 @@ public class MapTests
         GameRun.Do("drag screen 100 0", "wait 0.5");
         Assert.True(Buildings.transform.position.x > -4f);
         Assert.True(Buildings.GetComponentInChildren<MapLevelButtonView>().enableButton);
+    }
+
+    [Fact]
+    public void AShortDragOfTheMapReleasedOverAVenueDoesNotOpenIt()
+    {
+        ToMap(GuideOver);
+        GameObject venue = GameObject.Find("Map_Dressup");
+        // Down on the venue, a few drag steps (fewer than the button's own drag guard counts),
+        // then up and the click the event system sends on release over the same button.
+        Vector2 p = GameHost.ScreenPos(venue), step = new Vector2(-30f, 0f);
+        Input.SetTouches(p);
+        EventSystem.current.Send(venue, PointerEvent.Down, p);
+        EngineLoop.Step();
+        for (int i = 0; i < 3; i++)
+        {
+            p += step;
+            Input.SetTouches(p);
+            EventSystem.current.Send(venue, PointerEvent.Drag, p, step);
+            EngineLoop.Step();
+        }
+        Assert.True(Buildings.transform.position.x < 4f);
+        Input.SetTouches();
+        EventSystem.current.Send(venue, PointerEvent.Up, p);
+        EventSystem.current.Send(venue, PointerEvent.Click, p);
+        GameRun.Do("wait 2");
+        Assert.Equal("Map", SceneLoader.CurrentScene);
+        Assert.Equal(1f, Buildings.transform.localScale.x, 2);
+        // Once the drag has coasted out the venue opens on a tap.
+        Assert.True(venue.GetComponent<MapLevelButtonView>().enableButton);
+        GameRun.Do("tap Map_Dressup");
+        Assert.True(Buildings.transform.localScale.x > 1.2f);
     }
 
     [Fact]
