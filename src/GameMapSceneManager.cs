@@ -1105,6 +1105,9 @@ public class GameMapSceneManager : GameSceneManagerBase
             }
         }
         pluginManager.SaveTextureToPersistentDataPath(pSmallTex, pluginManager.characterAvatarImagePathForSmall);
+        // Both captures live on only in their files.
+        Destroy(pTex);
+        Destroy(pSmallTex);
 
         yield return new WaitForEndOfFrame();
         mCharacterTrans.localEulerAngles = pRecordAngle;
@@ -1174,12 +1177,15 @@ public class GameMapSceneManager : GameSceneManagerBase
 
     /// <summary>
     /// Rebuilds the straight colour by dividing the on-black colour by the recovered alpha. For
-    /// example, red 0.3 over alpha 0.5 gives 0.6. An alpha of 0 makes the channels divide by zero.
+    /// example, red 0.3 over alpha 0.5 gives 0.6. An alpha of 0 (the background alone, black on
+    /// black and white on white) gives a clear pixel.
     /// </summary>
     static Color getColor(Color pColorWhenBlack, Color pColorWhenWhite)
     {
 
         float pAlpha = getAlpha(pColorWhenBlack.r, pColorWhenWhite.r);
+        if (pAlpha <= 0f)
+            return Color.clear;
         return new Color(pColorWhenBlack.r / pAlpha, pColorWhenBlack.g / pAlpha, pColorWhenBlack.b / pAlpha, pAlpha);
     }
 

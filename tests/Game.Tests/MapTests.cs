@@ -126,8 +126,9 @@ public class MapTests
         Assert.Equal("20th", GameObject.Find("Map/LVText").GetComponent<Text>().text);
         Assert.Equal("ico_prize_01", GameObject.Find("Map/cupImage").GetComponent<Image>().sprite.name);
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "characterAvatarImageBig.png")));
-        // The round portrait is read back from its file.
+        // The round portrait is read back from its file; outside its circle it is see-through.
         Assert.Equal(180, GameData.Instance.avatarImage.texture.width);
+        Assert.Equal(0f, GameData.Instance.avatarImage.texture.GetPixel(0, 0).a);
     }
 
     [Fact]
