@@ -22,13 +22,14 @@ public class StagramMessageItem : GameView
     public CommonButtonBase deletedBtn;
     [Inject]
     public GamePluginManager pluginManager { get; set; }
+    private Coroutine loadImage;
 
     public StagramItemData ItemMessage
     {
         set
         {
-            // The old photo texture is destroyed only when the new data points at a different
-            // file.
+            // The old photo texture is destroyed here when the new data points at a different
+            // file; otherwise it stays until the new read replaces it.
             if (itemMessage != null && itemMessage.imageUrl != value.imageUrl &&
                 stagramMainImage.texture != null)
             {
@@ -40,8 +41,10 @@ public class StagramMessageItem : GameView
             string pMessageUnit = GameLocalization.Get("txt_mobile_likes");
             peoplelikeText.text = itemMessage.peopleLikeNum + "  " + pMessageUnit;
             // The text fields update at once; the photo appears when the asynchronous file read
-            // finishes.
-            StartCoroutine(LoadImage(itemMessage.imageUrl));
+            // finishes. A read still running for earlier data is stopped.
+            if (loadImage != null)
+                StopCoroutine(loadImage);
+            loadImage = StartCoroutine(LoadImage(itemMessage.imageUrl));
             OnSetItemMessage();
         }
     }
@@ -76,8 +79,12 @@ public class StagramMessageItem : GameView
         // On a failed read the previous texture stays on screen.
         if (image.error == null)
         {
-            UpdateUV(image.texture);
-            stagramMainImage.texture = image.texture;
+            // Each read of image.texture makes a new texture, so it is read once.
+            Texture2D pTexture = image.texture;
+            UpdateUV(pTexture);
+            if (stagramMainImage.texture != null)
+                Destroy(stagramMainImage.texture);
+            stagramMainImage.texture = pTexture;
         }
         image.Dispose();
     }
