@@ -40,6 +40,9 @@ public class GeniricPropertyDataExtension{
 			version				= this.version,
 			basicType			= this.basicType,
 			colorType			= this.colorType,
+			tag					= this.tag,
+			scene				= this.scene,
+			lockDefault			= this.lockDefault,
 		};
 	}
 	

@@ -46,8 +46,13 @@ public class MapSpriteView : MonoBehaviour {
 	{
 		if(spriteList.Count>1&&Application.isPlaying && framesPerSecond > 0)
 		{
+			// The real-time start follows the clock while the delay counts down, so the delay
+			// isn't played as frames when it ends.
 			if(delaySeconds>0)
+			{
+				mStartTime = Time.realtimeSinceStartup;
 				return;
+			}
 			if (IsRealTime)
 			{
 				mDelta += Time.realtimeSinceStartup - mStartTime;

@@ -100,7 +100,7 @@ public class PlayerKey
 	public const string UB_FirstPartyInvitationOpen			= "UB_First_Party_Invitation_Open";
 	public const string UB_FirstPartyInvitationClick		= "UB_First_Party_Invitation_Click";
 	public const string UB_FirstParty						= "First_Scene_Entry_PartyDesign_Progrssion";
-	public const string UB_SecondParty						= "First_Scene_Entry_PartyDesign_Progrssion";
+	public const string UB_SecondParty						= "Second_Scene_Entry_PartyDesign_Progrssion";
 	public const string UB_HomePromptGuide					= "UB_HomePromptGuide";
 	public const string UB_DoneNumber						= "UB_DoneNumber";
 	public const string UB_EntriesCount						= "UB_EntriesCount";

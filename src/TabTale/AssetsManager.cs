@@ -148,9 +148,8 @@ namespace TabTale
 		//==================================================
 		public IStateData Clone()
 		{
-			// Copies only some fields; any field not listed gets its default value in the clone.
-			// Lists and dictionaries are assigned by reference, so the clone and the original
-			// share and change the same collections.
+			// Copies every field. Lists and dictionaries are assigned by reference, so the clone
+			// and the original share and change the same collections.
 			GameRecordData tClonedRecordState = new GameRecordData() {
 				appVersion = appVersion,
 				totalTime = totalTime,
@@ -190,8 +189,42 @@ namespace TabTale
 				isGodOrReset = isGodOrReset,
 				stringKeyValueDic = stringKeyValueDic,
 				intKeyValueDic = intKeyValueDic,
+				floatKeyValueDic = floatKeyValueDic,
 				boolKeyValueDic = boolKeyValueDic,
-				durationTime = durationTime
+				durationTime = durationTime,
+
+				totalPurchaseNum = totalPurchaseNum,
+				canShowRv = canShowRv,
+				permissionRequestFlag = permissionRequestFlag,
+				canRateUs = canRateUs,
+				girlHairColor = girlHairColor,
+				restaurantSceneTimes = restaurantSceneTimes,
+				makeupSceneTimes = makeupSceneTimes,
+				ropeJumpSceneTimes = ropeJumpSceneTimes,
+				SpineSceneTimes = SpineSceneTimes,
+				balanceSceneTimes = balanceSceneTimes,
+				firstRestaurantClickNextButton = firstRestaurantClickNextButton,
+				showRecordList = showRecordList,
+				rankVideoList = rankVideoList,
+				showCompleteTimes = showCompleteTimes,
+				showVideoTotalNum = showVideoTotalNum,
+				showTeachStep = showTeachStep,
+				characterRecordIndex = characterRecordIndex,
+				characterFaceRecordList = characterFaceRecordList,
+				firstPhotoNextButton = firstPhotoNextButton,
+				guideIndex = guideIndex,
+				haveRegist = haveRegist,
+				crewGroupIndex = crewGroupIndex,
+				crewSkinColorIndex = crewSkinColorIndex,
+				recordListOfAnim = recordListOfAnim,
+				dressupAchievementsList = dressupAchievementsList,
+				makeupAchievementsList = makeupAchievementsList,
+				danceMovesAchievementsList = danceMovesAchievementsList,
+				crewsAchievementsList = crewsAchievementsList,
+				gymAchievementsList = gymAchievementsList,
+				leagueAchievementsList = leagueAchievementsList,
+				SaveStr = SaveStr,
+				SceneCompletCount = SceneCompletCount
 
 			};
 			
