@@ -673,9 +673,6 @@ public class GameMapSceneManager : GameSceneManagerBase
         mapBuildingParent.transform.position = new Vector3(posX, mapBuildingParent.transform.position.y, mapBuildingParent.transform.position.z);
 
         isCanDrag = true;
-        // Map buttons are enabled again after every drag step. SetButtonState(false) in the drag
-        // handler turns them off only when buttonState is true.
-        SetButtonState(true);
     }
 
     /// <summary>
@@ -713,6 +710,9 @@ public class GameMapSceneManager : GameSceneManagerBase
         {
             LeanTween.moveX(mapBuildingParent, recordPos.x + leftDis, 0.2f).setEase(LeanTweenType.easeOutQuad);
         }
+        // Map buttons, turned off by the drag's first step, come back once the drag has coasted
+        // out, so the finger's release over a venue doesn't open it.
+        SetButtonState(true);
     }
 
     void SetButtonState(bool State)
@@ -1105,6 +1105,9 @@ public class GameMapSceneManager : GameSceneManagerBase
             }
         }
         pluginManager.SaveTextureToPersistentDataPath(pSmallTex, pluginManager.characterAvatarImagePathForSmall);
+        // Both captures live on only in their files.
+        Destroy(pTex);
+        Destroy(pSmallTex);
 
         yield return new WaitForEndOfFrame();
         mCharacterTrans.localEulerAngles = pRecordAngle;
@@ -1174,12 +1177,15 @@ public class GameMapSceneManager : GameSceneManagerBase
 
     /// <summary>
     /// Rebuilds the straight colour by dividing the on-black colour by the recovered alpha. For
-    /// example, red 0.3 over alpha 0.5 gives 0.6. An alpha of 0 makes the channels divide by zero.
+    /// example, red 0.3 over alpha 0.5 gives 0.6. An alpha of 0 (the background alone, black on
+    /// black and white on white) gives a clear pixel.
     /// </summary>
     static Color getColor(Color pColorWhenBlack, Color pColorWhenWhite)
     {
 
         float pAlpha = getAlpha(pColorWhenBlack.r, pColorWhenWhite.r);
+        if (pAlpha <= 0f)
+            return Color.clear;
         return new Color(pColorWhenBlack.r / pAlpha, pColorWhenBlack.g / pAlpha, pColorWhenBlack.b / pAlpha, pAlpha);
     }
 
