@@ -149,6 +149,7 @@ public class HomeUIItemView : GameView, IPointerClickHandler, IEventSystemHandle
         getFreeEffect = null;
         TallenorSignals.refreshButtonRvSignal.RemoveListener(InitLoackStatus);
         gameData.curDesignFaceItemSelectSignal.RemoveListener(OnButtonSelectedEvent);
+        rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
         base.OnUnRegister();
     }
