@@ -93,7 +93,8 @@ public class PhoneTests
     {
         string data = GameRun.BootToMap();
         // Off Android the command picks its own test image: here it is missing.
-        File.Delete(Application.dataPath + "/TallenorCommon/CommonTools/Textures/texture_loading_indicator.png");
+        string picked = Application.dataPath + "/TallenorCommon/CommonTools/Textures/texture_loading_indicator.png";
+        if (File.Exists(picked)) File.Delete(picked);
         var answers = new System.Collections.Generic.List<string>();
         Get<ResultPickImageByAlbumSignal>().AddListener(d => answers.Add(d.targetIconPaths[0]));
         // The system grants at random off Android: with this seed some of the tries are granted.
