@@ -67,7 +67,10 @@ IBeginDragHandler, IDragHandler,IEndDragHandler,IPointerDownHandler, IPointerUpH
         }
 
         selfImg.transform.localScale=Vector3.one;
-		gameData.restaurantCurDragItem=null;
+		// Only the owner gives the drag up, so another finger's release leaves it to the owner.
+		if(gameData.restaurantCurDragItem==this.gameObject){
+			gameData.restaurantCurDragItem=null;
+		}
 
 	}
 
